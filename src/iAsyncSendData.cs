@@ -15,6 +15,8 @@ namespace com.bratanix
         public string pkey;
         public string pval;
 
+        public iPostVar() {}
+
         public iPostVar(string k1, string v1)
         {
             pkey = k1;
@@ -37,6 +39,10 @@ namespace com.bratanix
             get
             {
                 return (iPostVar[])pvarList.ToArray(typeof(iPostVar));
+            }
+            set
+            {
+                pvarList = new ArrayList(value);
             }
         }
 

@@ -1,0 +1,133 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
+using System.Runtime.ExceptionServices;
+using System.Threading;
+using System.Windows.Forms;
+using com.bratanix;
+
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+
+namespace OrderPlusCe.Tests
+{
+    /// <summary>
+    /// Runs the program's handlers on one UI thread and answers the modal dialogs they open:
+    /// each dialog takes the next scripted answer, or is closed; the text of each is kept in Shown.
+    /// </summary>
+    public static class Ui
+    {
+        static Form host;
+        static readonly Queue<Action<Form>> answers = new Queue<Action<Form>>();
+        static readonly HashSet<Form> handled = new HashSet<Form>();
+        public static readonly List<string> Shown = new List<string>();
+
+        static void Start()
+        {
+            if (host != null) return;
+            Form made = null;
+            var ready = new ManualResetEvent(false);
+            var t = new Thread(() =>
+            {
+                made = new Form();
+                var h = made.Handle;
+                var timer = new System.Windows.Forms.Timer { Interval = 40 };
+                timer.Tick += Tick;
+                timer.Start();
+                ready.Set();
+                Application.Run();
+            });
+            t.IsBackground = true;
+            t.SetApartmentState(ApartmentState.STA);
+            t.Start();
+            ready.WaitOne();
+            host = made;
+        }
+
+        /// <summary>Runs action on the UI thread; dialogs it opens take the given answers in turn.</summary>
+        public static void Run(Action action, params Action<Form>[] dialogAnswers)
+        {
+            Start();
+            Exception error = null;
+            var done = new ManualResetEvent(false);
+            lock (answers)
+            {
+                answers.Clear();
+                foreach (var a in dialogAnswers) answers.Enqueue(a);
+                Shown.Clear();
+            }
+            host.BeginInvoke((MethodInvoker)(() =>
+            {
+                try { action(); }
+                catch (Exception ex) { error = ex; }
+                done.Set();
+            }));
+            if (!done.WaitOne(TimeSpan.FromSeconds(90)))
+                throw new TimeoutException("UI action did not end; dialogs: " + string.Join(" | ", Shown));
+            if (error != null) ExceptionDispatchInfo.Capture(error).Throw();
+        }
+
+        static void Tick(object sender, EventArgs e)
+        {
+            var open = new List<Form>();
+            foreach (Form f in Application.OpenForms) open.Add(f);
+            handled.RemoveWhere(f => f.IsDisposed || !f.Visible);
+            for (int i = open.Count - 1; i >= 0; i--)
+            {
+                Form f = open[i];
+                if (!f.Modal || !f.Visible || handled.Contains(f)) continue;
+                handled.Add(f);
+                Action<Form> answer = null;
+                lock (answers)
+                {
+                    Shown.Add(TextOf(f));
+                    if (answers.Count > 0) answer = answers.Dequeue();
+                }
+                if (answer != null) answer(f);
+                else f.Close();
+                return;
+            }
+        }
+
+        static string TextOf(Form f)
+        {
+            if (f is FormMsg m) return m.msgLabel.Text;
+            FieldInfo fi = f.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance);
+            return fi != null ? (string)fi.GetValue(f) : f.GetType().Name;
+        }
+
+        /// <summary>Answers with a click on the named button of the dialog (FormMsg: Button21 is yes).</summary>
+        public static Action<Form> Click(string button) =>
+            f => ((Button)f.Controls.Find(button, true)[0]).PerformClick();
+
+        public static readonly Action<Form> Yes = Click("Button21");
+
+        /// <summary>Answers a dialog of type T with the given steps.</summary>
+        public static Action<Form> On<T>(Action<T> steps) where T : Form => f => steps((T)f);
+
+        /// <summary>Calls a private handler of a form or class as its event would.</summary>
+        public static void Invoke(object target, string method, params object[] args)
+        {
+            Type t = target as Type ?? target.GetType();
+            MethodInfo mi = t.GetMethod(method, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static);
+            try { mi.Invoke(target is Type ? null : target, args.Length == 0 && mi.GetParameters().Length == 2 ? new object[] { null, EventArgs.Empty } : args); }
+            catch (TargetInvocationException ex) { ExceptionDispatchInfo.Capture(ex.InnerException).Throw(); }
+        }
+    }
+
+    /// <summary>A fresh working folder for the program: settings, database and sendto/ live there.</summary>
+    public static class Env
+    {
+        public static string Fresh()
+        {
+            Master.disconnect();
+            string dir = Path.Combine(Path.GetTempPath(), "opce-" + Guid.NewGuid().ToString("N")) + "/";
+            Directory.CreateDirectory(dir);
+            Master.IniPath = dir;
+            Master.IniFile = dir + "OrderPlusCe.ini.txt";
+            Master.dbFile = dir + "fendalia.sdf";
+            Master.costr = "Data Source='" + Master.dbFile + "'; LCID=1032; Password='';";
+            return dir;
+        }
+    }
+}
