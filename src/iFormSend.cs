@@ -65,23 +65,22 @@ namespace com.bratanix
             return ds;
         }
 
-        // Form body: key=value pairs joined with '&', each part percent-encoded as UTF-8.
+        // Form body: key=value pairs joined with '&', each part percent-encoded as UTF-8. A field
+        // added with a null value goes out empty.
         private byte[] post()
         {
             message = null;
             StringBuilder sb = new StringBuilder();
-            foreach (string key in fields.AllKeys)
+            for (int i = 0; i < fields.Count; i++)
             {
-                foreach (string val in fields.GetValues(key))
+                string val = fields[i];
+                if (i > 0)
                 {
-                    if (sb.Length > 0)
-                    {
-                        sb.Append('&');
-                    }
-                    sb.Append(Uri.EscapeDataString(key));
-                    sb.Append('=');
-                    sb.Append(Uri.EscapeDataString(val == null ? "" : val));
+                    sb.Append('&');
                 }
+                sb.Append(Uri.EscapeDataString(fields.GetKey(i)));
+                sb.Append('=');
+                sb.Append(Uri.EscapeDataString(val == null ? "" : val));
             }
             byte[] data = Encoding.UTF8.GetBytes(sb.ToString());
             try

@@ -29,5 +29,16 @@ namespace OrderPlusCe.Tests
             Assert.Empty(Ui.Shown);
             Assert.Equal(14, Tables().Count);
         }
+    
+        [Fact]
+        public void Sync_all_fills_the_master_tables_and_a_waiter_logs_in()
+        {
+            Env.Synced();
+            Assert.Empty(Ui.Shown);
+            var k = Env.Login("11", "1111", "3");
+            Assert.True(k.ok);
+            Assert.Equal("3", Master.login);
+            Assert.Equal(11, Master.reselId);
+        }
     }
 }

@@ -118,9 +118,14 @@ namespace OrderPlusCe.Tests
     /// <summary>A fresh working folder for the program: settings, database and sendto/ live there.</summary>
     public static class Env
     {
+        public static OrderServer.Server Server;
+
         public static string Fresh()
         {
             Master.disconnect();
+            Master.localid = 0; Master.didResync = 0; Master.login = ""; Master.discount = 0;
+            Master.room = ""; Master.account = ""; Master.priceListEx = 0; Master.payMethod = 0; Master.in_house = 0;
+            Master.training = false; Master.asyncSend = false; Master.isFiloxenia = false;
             string dir = Path.Combine(Path.GetTempPath(), "opce-" + Guid.NewGuid().ToString("N")) + "/";
             Directory.CreateDirectory(dir);
             Master.IniPath = dir;
@@ -128,6 +133,50 @@ namespace OrderPlusCe.Tests
             Master.dbFile = dir + "fendalia.sdf";
             Master.costr = "Data Source='" + Master.dbFile + "'; LCID=1032; Password='';";
             return dir;
+        }
+
+        /// <summary>A fresh folder, the order server on loopback with a fresh copy of its seed,
+        /// and the local tables filled from it as File > Sync all does.</summary>
+        public static string Synced()
+        {
+            string dir = Fresh();
+            if (Server != null) Server.Stop();
+            Server = new OrderServer.Server(dir + "server.db", Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "seed.sql"));
+            var probe = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+            probe.Start();
+            int port = ((System.Net.IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            Server.Start(port);
+            Master.hostIP = "127.0.0.1:" + port;
+            Master.syncUsr = "1";
+            Master.syncPwd = "1";
+            Ui.Run(() =>
+            {
+                Form1.checkForDatabase(false);
+                var fs = new FormSync();
+                fs.checkAll();
+                fs.Show();
+                fs.buttonSync_Click(null, null);
+                fs.Dispose();
+            });
+            return dir;
+        }
+
+        /// <summary>Waiter login on the keypad as Form1 runs it: seller id, password, table code.</summary>
+        public static FormKeypad Login(string seller, string password, string table)
+        {
+            FormKeypad k = null;
+            Ui.Run(() =>
+            {
+                k = new FormKeypad();
+                k.level = 0;
+                foreach (string s in new[] { seller, password, table })
+                {
+                    k.input = s;
+                    Ui.Invoke(k, "ButtonOk_Click");
+                }
+            });
+            return k;
         }
     }
 }
