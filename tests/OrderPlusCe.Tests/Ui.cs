@@ -123,6 +123,8 @@ namespace OrderPlusCe.Tests
         public static string Fresh()
         {
             Master.disconnect();
+            // Master keeps one connection, opened with the connection string it first saw.
+            typeof(Master).GetField("conn", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
             Master.localid = 0; Master.didResync = 0; Master.login = ""; Master.discount = 0;
             Master.room = ""; Master.account = ""; Master.priceListEx = 0; Master.payMethod = 0; Master.in_house = 0;
             Master.training = false; Master.asyncSend = false; Master.isFiloxenia = false;
