@@ -301,7 +301,7 @@ namespace com.bratanix
 
 		private void FormPay_Load(object sender, System.EventArgs e)
 		{
-			Button2ΟΚ.Enabled = Master.canRedeemOrder;
+			Button2ΟΚ.Enabled &= Master.canRedeemOrder;
 			Master.connect();
 			ok = false;
 			Master.getOrderTotals();
