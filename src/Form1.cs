@@ -775,7 +775,8 @@ public class Form1 : Form
 	private void Form1_Closing(object sender, System.ComponentModel.CancelEventArgs e)
 	{
         // Asks the background thread to stop, then blocks the close until it reports that it has
-        // stopped, polling every 200 ms.
+        // stopped, polling every 200 ms. Messages are still handled meanwhile, because the
+        // background thread invokes this thread to draw its progress.
         iAsyncProc.stop = true;
         GoNormalScreen();
         ScreenMode scr = new ScreenMode();
@@ -786,6 +787,7 @@ public class Form1 : Form
         }
         while (iAsyncProc.stopped == false)
         {
+            Application.DoEvents();
             System.Threading.Thread.Sleep(200);
         }
 	}

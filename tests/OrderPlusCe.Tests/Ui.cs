@@ -21,6 +21,7 @@ namespace OrderPlusCe.Tests
         static readonly Queue<Action<Form>> answers = new Queue<Action<Form>>();
         static readonly HashSet<Form> handled = new HashSet<Form>();
         public static readonly List<string> Shown = new List<string>();
+        static Exception answerFailure;
 
         static void Start()
         {
@@ -53,6 +54,7 @@ namespace OrderPlusCe.Tests
             lock (answers)
             {
                 answers.Clear();
+                answerFailure = null;
                 foreach (var a in dialogAnswers) answers.Enqueue(a);
                 Shown.Clear();
             }
@@ -64,6 +66,7 @@ namespace OrderPlusCe.Tests
             }));
             if (!done.WaitOne(TimeSpan.FromSeconds(90)))
                 throw new TimeoutException("UI action did not end; dialogs: " + string.Join(" | ", Shown));
+            error = error ?? answerFailure;
             if (error != null) ExceptionDispatchInfo.Capture(error).Throw();
         }
 
@@ -83,7 +86,13 @@ namespace OrderPlusCe.Tests
                     Shown.Add(TextOf(f));
                     if (answers.Count > 0) answer = answers.Dequeue();
                 }
-                if (answer != null) answer(f);
+                // Posted, so that the timer ticks again for a dialog the answer opens; a failing
+                // answer closes its dialog and is thrown again by Run.
+                if (answer != null) f.BeginInvoke((MethodInvoker)(() =>
+                {
+                    try { answer(f); }
+                    catch (Exception ex) { answerFailure = ex; f.Close(); }
+                }));
                 else f.Close();
                 return;
             }
