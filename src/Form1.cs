@@ -1691,6 +1691,7 @@ public class Form1 : Form
         {
             // Training mode fakes a successful server reply so the local order is still removed.
             msg = "ORDERID=1";
+            Master.process_ordRet(msg, ref ret);
         }
         else if (Master.asyncSend)
         {
@@ -1831,6 +1832,7 @@ public class Form1 : Form
         if (Master.training)
         {
             msg = "ORDERID=1";
+            Master.process_ordRet(msg, ref ret);
         }
         else if (Master.asyncSend)
         {

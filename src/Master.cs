@@ -788,6 +788,9 @@ VALUES (@LOCALID, @ORDLINE, @SUBID, @ICODE, @ISUBCODE, @QUANTITY, @PRICE, @STATE
 				return;
 			}
 			if ( ln.Count == 0 ) return;
+			//-2 before -3: lines keep their order
+			ln.Sort();
+			ln.Reverse();
 			
 			//get new ordline to avoid pk error
 			cmd.CommandText = string.Format(

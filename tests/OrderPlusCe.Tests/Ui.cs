@@ -80,6 +80,7 @@ namespace OrderPlusCe.Tests
                 Form f = open[i];
                 if (!f.Modal || !f.Visible || handled.Contains(f)) continue;
                 handled.Add(f);
+                f.VisibleChanged += Unhandle;
                 Action<Form> answer = null;
                 lock (answers)
                 {
@@ -96,6 +97,15 @@ namespace OrderPlusCe.Tests
                 else f.Close();
                 return;
             }
+        }
+
+        // A dialog shown again (the same keypad) takes the next answer.
+        static void Unhandle(object sender, EventArgs e)
+        {
+            var f = (Form)sender;
+            if (f.Visible) return;
+            f.VisibleChanged -= Unhandle;
+            handled.Remove(f);
         }
 
         static string TextOf(Form f)
@@ -136,7 +146,7 @@ namespace OrderPlusCe.Tests
             typeof(Master).GetField("conn", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
             Master.localid = 0; Master.didResync = 0; Master.login = ""; Master.discount = 0;
             Master.room = ""; Master.account = ""; Master.priceListEx = 0; Master.payMethod = 0; Master.in_house = 0;
-            Master.training = false; Master.asyncSend = false; Master.isFiloxenia = false;
+            Master.training = false; Master.asyncSend = false; Master.localOrdersOnly = false; Master.isFiloxenia = false;
             string dir = Path.Combine(Path.GetTempPath(), "opce-" + Guid.NewGuid().ToString("N")) + "/";
             Directory.CreateDirectory(dir);
             Master.IniPath = dir;
