@@ -4,7 +4,6 @@ using System.Reflection;
 using System.Text.RegularExpressions;
 using System.Windows.Forms;
 using com.bratanix;
-using Mono.Data.Sqlite;
 using Xunit;
 
 namespace OrderPlusCe.Tests
@@ -14,28 +13,13 @@ namespace OrderPlusCe.Tests
     {
         static object[] L(params object[] cells) => cells;
 
-        /// <summary>Runs SQL on the order server's database, as another device's orders would get there.</summary>
-        static object Srv(string sql, params object[] args)
-        {
-            using (var c = new SqliteConnection("Data Source=" + Env.Server.DbFile + ";Version=3;"))
-            {
-                c.Open();
-                using (var cmd = c.CreateCommand())
-                {
-                    cmd.CommandText = sql;
-                    for (int i = 0; i < args.Length; i++) cmd.Parameters.Add(new SqliteParameter("@p" + i, args[i]));
-                    return cmd.ExecuteScalar();
-                }
-            }
-        }
-
         /// <summary>An open order of another device on the server: lines are (code, quantity, price, printed).</summary>
         static int ServerOrder(string table, int seller, params object[][] lines)
         {
-            int oid = Convert.ToInt32(Srv(@"INSERT INTO order_main (AGENTID, MBR_LOGIN, LOGTIME, RE_RESELID, LOCALID)
+            int oid = Convert.ToInt32(Env.ServerSql(@"INSERT INTO order_main (AGENTID, MBR_LOGIN, LOGTIME, RE_RESELID, LOCALID)
 VALUES (1, @p0, @p1, @p2, 999); SELECT last_insert_rowid();", table, DateTime.Now, seller));
             for (int i = 0; i < lines.Length; i++)
-                Srv(@"INSERT INTO order_line (ORDERID, ORDLINE, ICODE, QUANTITY, GTPRICE, PRINTED, LOGTIME)
+                Env.ServerSql(@"INSERT INTO order_line (ORDERID, ORDLINE, ICODE, QUANTITY, GTPRICE, PRINTED, LOGTIME)
 VALUES (@p0, @p1, @p2, @p3, @p4, @p5, @p6)", oid, i + 1, lines[i][0], lines[i][1], lines[i][2], lines[i][3], DateTime.Now);
             return oid;
         }
@@ -43,22 +27,12 @@ VALUES (@p0, @p1, @p2, @p3, @p4, @p5, @p6)", oid, i + 1, lines[i][0], lines[i][1
         /// <summary>A local order as FormSales and execute_order leave it: lines are (line, subid, code, quantity, price, statex).</summary>
         static int LocalOrder(int localid, int orderid, string table, params object[][] lines)
         {
-            Loc("INSERT INTO order_main_ex (LOCALID, ORDERID, MBR_LOGIN, RESELID, LOGTIME) VALUES (@p0, @p1, @p2, 11, @p3)",
+            Env.DeviceSql("INSERT INTO order_main_ex (LOCALID, ORDERID, MBR_LOGIN, RESELID, LOGTIME) VALUES (@p0, @p1, @p2, 11, @p3)",
                 localid, orderid, table, DateTime.Now);
             foreach (object[] l in lines)
-                Loc(@"INSERT INTO order_line_ex (LOCALID, ORDLINE, SUBID, ICODE, ISUBCODE, QUANTITY, PRICE, STATEX)
+                Env.DeviceSql(@"INSERT INTO order_line_ex (LOCALID, ORDLINE, SUBID, ICODE, ISUBCODE, QUANTITY, PRICE, STATEX)
 VALUES (@p0, @p1, @p2, @p3, '', @p4, @p5, @p6)", localid, l[0], l[1], l[2], l[3], l[4], l[5]);
             return localid;
-        }
-
-        /// <summary>Runs SQL on the device's database.</summary>
-        static object Loc(string sql, params object[] args)
-        {
-            Master.connect();
-            var cmd = Master.createCommand();
-            cmd.CommandText = sql;
-            for (int i = 0; i < args.Length; i++) cmd.Parameters.Add("@p" + i, args[i]);
-            return cmd.ExecuteScalar();
         }
 
         /// <summary>The device's rows for sql, cells joined with '|'.</summary>
@@ -201,13 +175,13 @@ VALUES (@p0, @p1, @p2, @p3, '', @p4, @p5, @p6)", localid, l[0], l[1], l[2], l[3]
             Assert.Equal(0, k.level);
             Assert.False(k.ok);
 
-            Loc("UPDATE reselpref SET PVALUE='1' WHERE RESELID=11 AND PNAME='CE_ASYNCSEND'");
-            Loc("UPDATE reselpref SET PVALUE='6' WHERE RESELID=11 AND PNAME='CE_ORDSEL'");
-            Loc("UPDATE agent_main SET PVALUE='0' WHERE PNAME='DELTA_ROUNDUP'");
-            Loc("DELETE FROM ishop_priseason");
+            Env.DeviceSql("UPDATE reselpref SET PVALUE='1' WHERE RESELID=11 AND PNAME='CE_ASYNCSEND'");
+            Env.DeviceSql("UPDATE reselpref SET PVALUE='6' WHERE RESELID=11 AND PNAME='CE_ORDSEL'");
+            Env.DeviceSql("UPDATE agent_main SET PVALUE='0' WHERE PNAME='DELTA_ROUNDUP'");
+            Env.DeviceSql("DELETE FROM ishop_priseason");
             DateTime now = DateTime.Now;
             foreach (var season in new[] { Tuple.Create(-300, 300, 5), Tuple.Create(-1, 1, 20), Tuple.Create(1, 9, 30) })
-                Loc("INSERT INTO ishop_priseason (FROMDAY, TILLDAY, DELTA, LASTUPDATE) VALUES (@p0, @p1, @p2, @p3)",
+                Env.DeviceSql("INSERT INTO ishop_priseason (FROMDAY, TILLDAY, DELTA, LASTUPDATE) VALUES (@p0, @p1, @p2, @p3)",
                     now.AddDays(season.Item1), now.AddDays(season.Item2), season.Item3, now);
             Ui.Run(() => Enter(k, "11", "1111", "8"));
             Assert.Equal(new[] { "Λάθος κωδικός τραπεζιού!" }, Ui.Shown);
@@ -232,8 +206,8 @@ VALUES (@p0, @p1, @p2, @p3, '', @p4, @p5, @p6)", localid, l[0], l[1], l[2], l[3]
         public void Hotel_mode_asks_the_room_then_the_account_from_the_server_and_the_price_list()
         {
             Env.Synced();
-            Loc("UPDATE agent_main SET PVALUE='1' WHERE PNAME='VALUECALCMETHOD'");
-            Loc("UPDATE reselpref SET PVALUE='1' WHERE RESELID=11 AND PNAME='CE_REQUEST_ROOM'");
+            Env.DeviceSql("UPDATE agent_main SET PVALUE='1' WHERE PNAME='VALUECALCMETHOD'");
+            Env.DeviceSql("UPDATE reselpref SET PVALUE='1' WHERE RESELID=11 AND PNAME='CE_REQUEST_ROOM'");
             LocalOrder(51, 0, "4", L(1, 0, "COF", 1, 2.75, 0));
             var seen = new List<string>();
             Start(Keys("11", "1111", "4"),
@@ -272,7 +246,7 @@ VALUES (@p0, @p1, @p2, @p3, '', @p4, @p5, @p6)", localid, l[0], l[1], l[2], l[3]
             Assert.Equal(new[] { "FormKeypad", "FormSales", "FormPay", "FormKeypad" }, Ui.Shown);
             Assert.Equal(new[] { "1|BEER|2|4.4" }, seen);
             Assert.Empty(Rows("SELECT LOCALID FROM order_main_ex"));
-            Assert.Equal("1|1|0", Srv("SELECT COUNT(*) || '|' || (SELECT COUNT(*) FROM order_line) || '|' || COUNT(CLOSETIME) FROM order_main"));
+            Assert.Equal("1|1|0", Env.ServerSql("SELECT COUNT(*) || '|' || (SELECT COUNT(*) FROM order_line) || '|' || COUNT(CLOSETIME) FROM order_main"));
         }
 
         [Fact]
@@ -290,7 +264,7 @@ VALUES (@p0, @p1, @p2, @p3, '', @p4, @p5, @p6)", localid, l[0], l[1], l[2], l[3]
             // the table's order as refreshed (a placeholder line), a new order; then the order screen after the resync
             Assert.Matches(@"^Table 3\|\d\d:\d\d [\d/]+\|1\|0\|0\.00$", seen[0]);
             Assert.Equal(new[] { "ΝΕΑ Παραγγελία|Τώρα", "Coffee|2|1|0", "Beer 500ml|1|2|0" }, seen.GetRange(1, 3));
-            Assert.Equal(oid, Convert.ToInt32(Loc("SELECT ORDERID FROM order_main_ex WHERE LOCALID=@p0", Master.localid)));
+            Assert.Equal(oid, Convert.ToInt32(Env.DeviceSql("SELECT ORDERID FROM order_main_ex WHERE LOCALID=@p0", Master.localid)));
         }
 
         // ---------------------------------------------------------------- job 25
@@ -303,12 +277,12 @@ VALUES (@p0, @p1, @p2, @p3, '', @p4, @p5, @p6)", localid, l[0], l[1], l[2], l[3]
             int open = ServerOrder("1", 12, L("COF", 1, 2.75, 0));
             int paid = ServerOrder("2", 12, L("WAT", 1, 1.1, 1));
             int treat = ServerOrder("4", 12, L("BEER", 1, 4.4, 1));
-            Srv("UPDATE order_main SET STATE=110 WHERE ORDERID=@p0", paid);
-            Srv("UPDATE order_main SET STATE=112 WHERE ORDERID=@p0", treat);
+            Env.ServerSql("UPDATE order_main SET STATE=110 WHERE ORDERID=@p0", paid);
+            Env.ServerSql("UPDATE order_main SET STATE=112 WHERE ORDERID=@p0", treat);
             int other = ServerOrder("5", 12, L("SOUV", 2, 9.9, 0), L("MOUS", 1, 12.1, 0));
             ServerOrder("3", 11, L("MOUS", 1, 12.1, 0));
             int ended = ServerOrder("3", 12, L("MOUS", 1, 12.1, 0));
-            Srv("UPDATE order_main SET STATE=111 WHERE ORDERID=@p0", ended);
+            Env.ServerSql("UPDATE order_main SET STATE=111 WHERE ORDERID=@p0", ended);
             LocalOrder(11, open, "1", L(1, 0, "COF", 1, 2.75, 1));
             LocalOrder(12, paid, "2", L(1, 0, "WAT", 1, 1.1, 2), L(1, 1, "X_MILK", 1, 0.33, 2));
             LocalOrder(13, treat, "4", L(1, 0, "BEER", 1, 4.4, 2));
@@ -329,7 +303,7 @@ VALUES (@p0, @p1, @p2, @p3, '', @p4, @p5, @p6)", localid, l[0], l[1], l[2], l[3]
             Env.Synced();
             Env.Login("11", "1111", "3");
             int oid = ServerOrder("3", 11, L("COF", 2, 2.75, 1), L("SOUV", 1, 9.9, 0), L("MOUS", 1, 12.1, 0));
-            Srv("UPDATE order_line SET STATE=0 WHERE ORDERID=@p0 AND ORDLINE=3", oid);   // cancelled on the server
+            Env.ServerSql("UPDATE order_line SET STATE=0 WHERE ORDERID=@p0 AND ORDLINE=3", oid);   // cancelled on the server
             Master.localid = LocalOrder(7, oid, "3", L(1, 0, "COF", 2, 2.75, 1), L(1, 1, "X_MILK", 1, 0.33, 1),
                 L(2, 0, "BEER", 1, 4.4, 0), L(3, 0, "WAT", 1, 1.1, 0), L(3, 1, "X_SUGAR", -1, 0, 0));
             var done = new List<bool>();
@@ -375,7 +349,7 @@ VALUES (@p0, @p1, @p2, @p3, '', @p4, @p5, @p6)", localid, l[0], l[1], l[2], l[3]
                 "Table 3|t|2|3|10.56@0", "Terrace 7|t|1|3|33.00@2" }, seen);
             Assert.Contains("LVTABLES=140;90;60;60;60;", System.IO.File.ReadAllText(Master.IniFile));
 
-            Loc("UPDATE reselpref SET PVALUE='10' WHERE RESELID=12 AND PNAME='CE_ORDSEL'");
+            Env.DeviceSql("UPDATE reselpref SET PVALUE='10' WHERE RESELID=12 AND PNAME='CE_ORDSEL'");
             Env.Login("12", "1212", "3");                     // lines and value only; may not pay
             Master.lvtables = "";
             Ui.Run(() => new Form1().Dispose());              // the next start reads the widths
@@ -442,8 +416,8 @@ VALUES (@p0, @p1, @p2, @p3, '', @p4, @p5, @p6)", localid, l[0], l[1], l[2], l[3]
             }), Ui.On<FormPay>(f => { seen.Add(f.Controls.Find("labelValue", true)[0].Text + " OK " + f.Controls.Find("Button2ΟΚ", true)[0].Enabled); f.Close(); }), Ui.Click("Button2ΟΚ"), Keys("20"));
             Assert.Equal(new[] { "FormTables", "FormPay", "FormPay", "FormKeypad" }, Ui.Shown);
             Assert.Equal(new[] { "Table 4|t|2|3|11.88@1", "11.88 OK False", "Table 4|t|2|3|11.88@2", "1 rows" }, seen);
-            Assert.Equal("110|11.88|20", string.Join("|", Srv("SELECT STATE || '|' || PAYVALUE || '|' || CASH FROM order_main")));
-            Assert.Equal(3L, Srv("SELECT COUNT(*) FROM order_line WHERE PRINTED=1 OR SUBID>0"));
+            Assert.Equal("110|11.88|20", string.Join("|", Env.ServerSql("SELECT STATE || '|' || PAYVALUE || '|' || CASH FROM order_main")));
+            Assert.Equal(3, Env.ServerSql("SELECT COUNT(*) FROM order_line WHERE PRINTED=1 OR SUBID>0"));
             Assert.Empty(Rows("SELECT LOCALID FROM order_line_ex"));
         }
     }

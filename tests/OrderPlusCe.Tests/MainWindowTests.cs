@@ -19,22 +19,6 @@ namespace OrderPlusCe.Tests
         static T Field<T>(object o, string name) =>
             (T)o.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance).GetValue(o);
 
-        static int Count(string sql)
-        {
-            Master.connect();
-            var cmd = Master.createCommand();
-            cmd.CommandText = sql;
-            return (int)cmd.ExecuteScalar();
-        }
-
-        static void Exec(string sql)
-        {
-            Master.connect();
-            var cmd = Master.createCommand();
-            cmd.CommandText = sql;
-            cmd.ExecuteNonQuery();
-        }
-
         static void Pump(Func<bool> done)
         {
             DateTime end = DateTime.Now.AddSeconds(30);
@@ -94,8 +78,8 @@ namespace OrderPlusCe.Tests
             Assert.Equal(0, Master.initialRotation);
             Assert.True(Master.recoverRotation);
             Assert.True(File.Exists(dir + "fendalia.sdf"));
-            Assert.Equal(14, Count("SELECT COUNT(*) FROM INFORMATION_SCHEMA.TABLES"));
-            Assert.Equal(6, Count("SELECT COUNT(*) FROM sqlite_master WHERE type='index' AND name LIKE '%idx%'"));
+            Assert.Equal(14, (int)Env.DeviceSql("SELECT COUNT(*) FROM INFORMATION_SCHEMA.TABLES"));
+            Assert.Equal(6, (int)Env.DeviceSql("SELECT COUNT(*) FROM sqlite_master WHERE type='index' AND name LIKE '%idx%'"));
             Assert.True(SenderRunning(f));
 
             f.Invoke((MethodInvoker)f.Close);
@@ -149,34 +133,34 @@ namespace OrderPlusCe.Tests
         public void Sync_replaces_the_local_master_tables_and_a_refused_download_keeps_the_rows()
         {
             Env.Synced();
-            Exec("DELETE FROM reseller WHERE RESELID=12");
-            Exec("INSERT INTO reseller (RESELID, PASSWD) VALUES (99, '9')");
-            Exec("DELETE FROM ishop_item");
+            Env.DeviceSql("DELETE FROM reseller WHERE RESELID=12");
+            Env.DeviceSql("INSERT INTO reseller (RESELID, PASSWD) VALUES (99, '9')");
+            Env.DeviceSql("DELETE FROM ishop_item");
             Form1 f = null;
             Ui.Run(() => { f = new Form1(); Ui.Invoke(f, "menuItem5_Click"); });
             Assert.Empty(Ui.Shown);
-            Assert.Equal(3, Count("SELECT COUNT(*) FROM reseller WHERE RESELID IN (1, 11, 12)"));
-            Assert.Equal(3, Count("SELECT COUNT(*) FROM reseller"));
-            Assert.Equal(16, Count("SELECT COUNT(*) FROM ishop_item"));
+            Assert.Equal(3, (int)Env.DeviceSql("SELECT COUNT(*) FROM reseller WHERE RESELID IN (1, 11, 12)"));
+            Assert.Equal(3, (int)Env.DeviceSql("SELECT COUNT(*) FROM reseller"));
+            Assert.Equal(16, (int)Env.DeviceSql("SELECT COUNT(*) FROM ishop_item"));
 
             // Sync single(s): only the ticked table is replaced
-            Exec("INSERT INTO reseller (RESELID, PASSWD) VALUES (99, '9')");
-            Exec("DELETE FROM ishop_ctg");
+            Env.DeviceSql("INSERT INTO reseller (RESELID, PASSWD) VALUES (99, '9')");
+            Env.DeviceSql("DELETE FROM ishop_ctg");
             Ui.Run(() => Ui.Invoke(f, "menuItem13_Click"),
                 Ui.On<FormSync>(s => { s.checkBox1.Checked = true; Ui.Click("buttonSync")(s); Ui.Click("buttonClose")(s); }));
             Assert.Equal(new[] { "FormSync" }, Ui.Shown);
-            Assert.Equal(3, Count("SELECT COUNT(*) FROM reseller"));
-            Assert.Equal(0, Count("SELECT COUNT(*) FROM ishop_ctg"));
+            Assert.Equal(3, (int)Env.DeviceSql("SELECT COUNT(*) FROM reseller"));
+            Assert.Equal(0, (int)Env.DeviceSql("SELECT COUNT(*) FROM ishop_ctg"));
 
             // a wrong sync password is refused, shown, and the local rows stay
             Master.syncPwd = "wrong";
-            Exec("INSERT INTO reseller (RESELID, PASSWD) VALUES (99, '9')");
+            Env.DeviceSql("INSERT INTO reseller (RESELID, PASSWD) VALUES (99, '9')");
             Ui.Run(() => Ui.Invoke(f, "menuItem13_Click"),
                 (Ui.On<FormSync>(s => { s.checkBox1.Checked = true; s.checkBox3.Checked = true; Ui.Click("buttonSync")(s); s.Close(); })));
             Assert.Equal(2, Ui.Shown.Count);
             Assert.Contains("reseller: Σφάλμα HTTP 403 Wrong RESELID or REPASS", Ui.Shown[1]);
             Assert.Contains("ishop_ctg: ", Ui.Shown[1]);
-            Assert.Equal(4, Count("SELECT COUNT(*) FROM reseller"));
+            Assert.Equal(4, (int)Env.DeviceSql("SELECT COUNT(*) FROM reseller"));
         }
 
         [Fact]
@@ -198,7 +182,7 @@ namespace OrderPlusCe.Tests
         public void Database_files_pages_each_table_and_resyncs_it_with_edit_buttons_by_permission()
         {
             string dir = Env.Synced();
-            Exec("INSERT INTO reselpref (RESELID, PNAME, PVALUE, LASTUPDATE) VALUES (1, 'CE_MAI_FILES', '1', '2024-01-01')");
+            Env.DeviceSql("INSERT INTO reselpref (RESELID, PNAME, PVALUE, LASTUPDATE) VALUES (1, 'CE_MAI_FILES', '1', '2024-01-01')");
             Directory.CreateDirectory(dir + "sendto");
             File.WriteAllText(dir + "sendto/0001.xml", "<x/>");
             (int, int, object) edited = default;
@@ -229,9 +213,9 @@ namespace OrderPlusCe.Tests
                 Assert.Equal((3, 2, ((DataTable)grid.DataSource).Rows[0]["CODE"]), edited);
 
                 // resync: the table is downloaded again and the first page shown
-                Exec("DELETE FROM ishop_item WHERE CODE LIKE 'X_%'");
+                Env.DeviceSql("DELETE FROM ishop_item WHERE CODE LIKE 'X_%'");
                 Ui.Invoke(fi, "buttonSync_Click");
-                Assert.Equal(16, Count("SELECT COUNT(*) FROM ishop_item"));
+                Assert.Equal(16, (int)Env.DeviceSql("SELECT COUNT(*) FROM ishop_item"));
                 Assert.Equal((10, "1/2"), (rows(), page()));
 
                 open(0);
@@ -342,7 +326,7 @@ namespace OrderPlusCe.Tests
             Assert.Equal(new[] { "Αρχείο [Πωλητές] άδειο.\r\n" + SyncNeeded }, Ui.Shown);
 
             Env.Synced();
-            Exec("DROP TABLE agent_main");
+            Env.DeviceSql("DROP TABLE agent_main");
             Ui.Run(() => Ui.Invoke(f, "Button21_Click"));
             Assert.Equal(new[] { SyncNeeded }, Ui.Shown);
 

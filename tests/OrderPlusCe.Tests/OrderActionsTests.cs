@@ -4,7 +4,6 @@ using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
 using com.bratanix;
-using Mono.Data.Sqlite;
 using Xunit;
 
 namespace OrderPlusCe.Tests
@@ -110,30 +109,8 @@ namespace OrderPlusCe.Tests
             Assert.Empty(Ui.Shown);
         }
 
-        static object Local(string sql)
-        {
-            Master.connect();
-            var cmd = Master.createCommand();
-            cmd.CommandText = sql;
-            return cmd.ExecuteScalar();
-        }
-
-        static object Server(string sql)
-        {
-            using (var c = new SqliteConnection("Data Source=" + Env.Server.DbFile))
-            {
-                c.Open();
-                using (var cmd = c.CreateCommand())
-                {
-                    cmd.CommandText = sql;
-                    object o = cmd.ExecuteScalar();
-                    return o is long l ? (object)(int)l : o;
-                }
-            }
-        }
-
         static string States() =>
-            (string)Local("SELECT group_concat(ORDLINE || ':' || STATEX, ' ') FROM (SELECT ORDLINE, STATEX FROM order_line_ex WHERE LOCALID=" +
+            (string)Env.DeviceSql("SELECT group_concat(ORDLINE || ':' || STATEX, ' ') FROM (SELECT ORDLINE, STATEX FROM order_line_ex WHERE LOCALID=" +
                           Master.localid + " AND SUBID=0 ORDER BY ORDLINE)");
 
         //---------------------------------------------------------------- 16 execute
@@ -146,16 +123,16 @@ namespace OrderPlusCe.Tests
             Press(f, "Button210");
             Assert.Empty(Ui.Shown);
             Assert.Equal("1:1 2:1", States());
-            Assert.Equal(1001, Local("SELECT ORDERID FROM order_main_ex WHERE LOCALID=" + Master.localid));
-            Assert.Equal("3", Server("SELECT MBR_LOGIN FROM order_main WHERE ORDERID=1001 AND LOCALID=" + Master.localid));
-            Assert.Equal("BEER WAT", Server("SELECT group_concat(ICODE, ' ') FROM order_line WHERE ORDERID=1001"));
+            Assert.Equal(1001, Env.DeviceSql("SELECT ORDERID FROM order_main_ex WHERE LOCALID=" + Master.localid));
+            Assert.Equal("3", Env.ServerSql("SELECT MBR_LOGIN FROM order_main WHERE ORDERID=1001 AND LOCALID=" + Master.localid));
+            Assert.Equal("BEER WAT", Env.ServerSql("SELECT group_concat(ICODE, ' ') FROM order_line WHERE ORDERID=1001"));
 
             // the server now answers lines as printed (hotel mode): the new line takes its state 2
-            Server("UPDATE agent_main SET PVALUE='1' WHERE PNAME='VALUECALCMETHOD'");
+            Env.ServerSql("UPDATE agent_main SET PVALUE='1' WHERE PNAME='VALUECALCMETHOD'");
             Ui.Run(() => Tap(f, "Beer 500ml"));
             Press(f, "Button210");
             Assert.Equal("1:1 2:1 3:2", States());
-            Assert.Equal(3, Server("SELECT COUNT(*) FROM order_line WHERE ORDERID=1001"));
+            Assert.Equal(3, Env.ServerSql("SELECT COUNT(*) FROM order_line WHERE ORDERID=1001"));
 
             Press(f, "Button210");
             Assert.Equal(new[] { "Δεν υπάρχουν είδη για εκτέλεση!" }, Ui.Shown);
@@ -171,14 +148,14 @@ namespace OrderPlusCe.Tests
             Assert.Single(Ui.Shown);
             Assert.Contains("wrong SYNCID or REPASS", Ui.Shown[0]);
             Assert.Equal("1:0", States());
-            Assert.Equal(0, Local("SELECT ORDERID FROM order_main_ex WHERE LOCALID=" + Master.localid));
+            Assert.Equal(0, Env.DeviceSql("SELECT ORDERID FROM order_main_ex WHERE LOCALID=" + Master.localid));
         }
 
         [Fact]
         public void Execute_with_CE_ASYNCSEND_queues_the_request_and_the_background_sender_posts_it()
         {
             Env.Synced();
-            Local("UPDATE reselpref SET PVALUE='1' WHERE RESELID=11 AND PNAME='CE_ASYNCSEND'");
+            Env.DeviceSql("UPDATE reselpref SET PVALUE='1' WHERE RESELID=11 AND PNAME='CE_ASYNCSEND'");
             Env.Login("11", "1111", "3");
             Assert.True(Master.asyncSend);
             FormSales f = null;
@@ -188,7 +165,7 @@ namespace OrderPlusCe.Tests
             Assert.Equal("1:1", States());
             string dir = Master.IniPath + "sendto";
             Assert.Single(Directory.GetFiles(dir, "*.xml"));
-            Assert.Null(Server("SELECT ORDERID FROM order_main"));
+            Assert.Null(Env.ServerSql("SELECT ORDERID FROM order_main"));
 
             var t = new Thread(iAsyncProc.iAsyncThrdProc) { IsBackground = true };
             t.Start();
@@ -196,8 +173,8 @@ namespace OrderPlusCe.Tests
             iAsyncProc.stop = true;
             Assert.True(t.Join(10000));
             Assert.Empty(Directory.GetFiles(dir));
-            Assert.Equal(Master.localid, Server("SELECT LOCALID FROM order_main WHERE ORDERID=1001"));
-            Assert.Equal(1001, Local("SELECT ORDERID FROM order_main_ex WHERE LOCALID=" + Master.localid));
+            Assert.Equal(Master.localid, Env.ServerSql("SELECT LOCALID FROM order_main WHERE ORDERID=1001"));
+            Assert.Equal(1001, Env.DeviceSql("SELECT ORDERID FROM order_main_ex WHERE LOCALID=" + Master.localid));
         }
 
         //---------------------------------------------------------------- 17 issue receipt
@@ -211,7 +188,7 @@ namespace OrderPlusCe.Tests
             Assert.Equal(new[] { "Δεν υπάρχουν είδη για έκδοση απόδειξης!" }, Ui.Shown);
             ExecuteAndIssue(f);
             Assert.Equal("1:2 2:2", States());
-            Assert.Equal(2, Server("SELECT SUM(PRINTED) FROM order_line WHERE ORDERID=1001"));
+            Assert.Equal(2, Env.ServerSql("SELECT SUM(PRINTED) FROM order_line WHERE ORDERID=1001"));
         }
 
         [Fact]
@@ -227,7 +204,7 @@ namespace OrderPlusCe.Tests
                 Click(fi, "Button212");
             }));
             Assert.Equal("1:1 2:2", States());
-            Assert.Equal("0 1", Server("SELECT group_concat(PRINTED, ' ') FROM order_line WHERE ORDERID=1001"));
+            Assert.Equal("0 1", Env.ServerSql("SELECT group_concat(PRINTED, ' ') FROM order_line WHERE ORDERID=1001"));
         }
 
         //---------------------------------------------------------------- 18 analysis
@@ -241,8 +218,8 @@ namespace OrderPlusCe.Tests
             Ui.Run(() => Tap(f, "Water 1L"));
             Press(f, "Button2Ana");
             Assert.Empty(Ui.Shown);
-            Assert.Equal(4.40m, Server("SELECT ANAVALUE FROM order_main WHERE ORDERID=1001"));
-            Assert.Equal("1 0", Local("SELECT group_concat(PRINTX, ' ') FROM order_line_ex WHERE LOCALID=" + Master.localid));
+            Assert.Equal(4.40m, Env.ServerSql("SELECT ANAVALUE FROM order_main WHERE ORDERID=1001"));
+            Assert.Equal("1 0", Env.DeviceSql("SELECT group_concat(PRINTX, ' ') FROM order_line_ex WHERE LOCALID=" + Master.localid));
         }
 
         //---------------------------------------------------------------- 19 payout
@@ -265,8 +242,8 @@ namespace OrderPlusCe.Tests
             }));
             Assert.Equal("Error False 4.50", change);
             Assert.False(f.Visible);
-            Assert.Equal("0/0", Local("SELECT COUNT(*) FROM order_main_ex") + "/" + Local("SELECT COUNT(*) FROM order_line_ex"));
-            Assert.Equal("110 5.5 10 0", Server("SELECT STATE || ' ' || PAYVALUE || ' ' || CASH || ' ' || PAYMETHOD FROM order_main WHERE ORDERID=1001"));
+            Assert.Equal("0/0", Env.DeviceSql("SELECT COUNT(*) FROM order_main_ex") + "/" + Env.DeviceSql("SELECT COUNT(*) FROM order_line_ex"));
+            Assert.Equal("110 5.5 10 0", Env.ServerSql("SELECT STATE || ' ' || PAYVALUE || ' ' || CASH || ' ' || PAYMETHOD FROM order_main WHERE ORDERID=1001"));
         }
 
         [Fact]
@@ -287,8 +264,8 @@ namespace OrderPlusCe.Tests
                     a.listView1.Items[1].Selected = true;        // Card (0 is cash)
                     Click(a, "Button20");
                 }));
-            Assert.Equal("110 4.4 4.4 1", Server("SELECT STATE || ' ' || PAYVALUE || ' ' || CASH || ' ' || PAYMETHOD FROM order_main WHERE ORDERID=1001"));
-            Assert.Equal(0, Local("SELECT COUNT(*) FROM order_main_ex"));
+            Assert.Equal("110 4.4 4.4 1", Env.ServerSql("SELECT STATE || ' ' || PAYVALUE || ' ' || CASH || ' ' || PAYMETHOD FROM order_main WHERE ORDERID=1001"));
+            Assert.Equal(0, Env.DeviceSql("SELECT COUNT(*) FROM order_main_ex"));
         }
 
         //---------------------------------------------------------------- 20 self-delivery, treat
@@ -300,9 +277,9 @@ namespace OrderPlusCe.Tests
             Ui.Run(() => Tap(f, "DRINKS", "Beer 500ml"));
             Press(f, "Button210");
             Press(f, "ButtonInhouse", Ui.Yes, Keys("1", "1"));
-            Assert.Equal("111 1 1", Server("SELECT STATE || ' ' || INHOUSE || ' ' || INHOUSE_USR FROM order_main WHERE ORDERID=1001"));
-            Assert.Equal(1, Server("SELECT PRINTED FROM order_line WHERE ORDERID=1001"));
-            Assert.Equal(0, Local("SELECT COUNT(*) FROM order_main_ex"));
+            Assert.Equal("111 1 1", Env.ServerSql("SELECT STATE || ' ' || INHOUSE || ' ' || INHOUSE_USR FROM order_main WHERE ORDERID=1001"));
+            Assert.Equal(1, Env.ServerSql("SELECT PRINTED FROM order_line WHERE ORDERID=1001"));
+            Assert.Equal(0, Env.DeviceSql("SELECT COUNT(*) FROM order_main_ex"));
             Assert.False(f.Visible);
         }
 
@@ -314,8 +291,8 @@ namespace OrderPlusCe.Tests
             Press(f, "Button210");
             Press(f, "ButtonTreat", Ui.Yes, Keys("12", "0000", "12", "1212"));
             Assert.Contains("Αποτυχία login!", Ui.Shown);
-            Assert.Equal("112 2 12", Server("SELECT STATE || ' ' || INHOUSE || ' ' || INHOUSE_USR FROM order_main WHERE ORDERID=1001"));
-            Assert.Equal(0, Local("SELECT COUNT(*) FROM order_line_ex"));
+            Assert.Equal("112 2 12", Env.ServerSql("SELECT STATE || ' ' || INHOUSE || ' ' || INHOUSE_USR FROM order_main WHERE ORDERID=1001"));
+            Assert.Equal(0, Env.DeviceSql("SELECT COUNT(*) FROM order_line_ex"));
         }
 
         //---------------------------------------------------------------- 21 move table
@@ -329,8 +306,8 @@ namespace OrderPlusCe.Tests
             Press(f, "Button2Met", Keys("9", "5"));
             Assert.Equal(new[] { "FormKeypad", "Λάθος κωδικός τραπεζιού!" }, Ui.Shown);
             Assert.Equal("5", Master.login);
-            Assert.Equal("5", Local("SELECT MBR_LOGIN FROM order_main_ex WHERE LOCALID=" + Master.localid));
-            Assert.Equal("5", Server("SELECT MBR_LOGIN FROM order_main WHERE ORDERID=1001"));
+            Assert.Equal("5", Env.DeviceSql("SELECT MBR_LOGIN FROM order_main_ex WHERE LOCALID=" + Master.localid));
+            Assert.Equal("5", Env.ServerSql("SELECT MBR_LOGIN FROM order_main WHERE ORDERID=1001"));
         }
 
         //---------------------------------------------------------------- 22 split
@@ -360,13 +337,13 @@ namespace OrderPlusCe.Tests
             }))), Keys("1"));
             Assert.Equal(new[] { "FormSplit", "FormKeypad" }, Ui.Shown);
             int a = Master.localid;
-            int b = (int)Local("SELECT LOCALID FROM order_main_ex WHERE LOCALID<>" + a);
-            Func<int, object> lines = lid => Local("SELECT group_concat(ORDLINE || '.' || SUBID || ICODE || QUANTITY, ' ') FROM (SELECT * FROM order_line_ex WHERE LOCALID=" + lid + " ORDER BY ORDLINE, SUBID)");
+            int b = (int)Env.DeviceSql("SELECT LOCALID FROM order_main_ex WHERE LOCALID<>" + a);
+            Func<int, object> lines = lid => Env.DeviceSql("SELECT group_concat(ORDLINE || '.' || SUBID || ICODE || QUANTITY, ' ') FROM (SELECT * FROM order_line_ex WHERE LOCALID=" + lid + " ORDER BY ORDLINE, SUBID)");
             Assert.Equal("1.0SOUV1 1.1X_FRIES1", lines(a));
             Assert.Equal("1.0BREAD1 2.0SOUV1 2.1X_FRIES1", lines(b));
-            Assert.Equal(1002, Local("SELECT ORDERID FROM order_main_ex WHERE LOCALID=" + b));
+            Assert.Equal(1002, Env.DeviceSql("SELECT ORDERID FROM order_main_ex WHERE LOCALID=" + b));
             Assert.Equal("1001 1.0SOUV1 1001 1.1X_FRIES1 1002 1.0BREAD1 1002 2.0SOUV1 1002 2.1X_FRIES1",
-                Server("SELECT group_concat(ORDERID || ' ' || ORDLINE || '.' || SUBID || ICODE || QUANTITY, ' ') FROM (SELECT * FROM order_line ORDER BY ORDERID, ORDLINE, SUBID)"));
+                Env.ServerSql("SELECT group_concat(ORDERID || ' ' || ORDLINE || '.' || SUBID || ICODE || QUANTITY, ' ') FROM (SELECT * FROM order_line ORDER BY ORDERID, ORDLINE, SUBID)"));
         }
     }
 }

@@ -95,7 +95,7 @@ namespace OrderPlusCe.Tests
         static object Scalar(string sql)
         {
             object o = null;
-            Ui.Run(() => { Master.connect(); var c = Master.createCommand(); c.CommandText = sql; o = c.ExecuteScalar(); });
+            Ui.Run(() => o = Env.DeviceSql(sql));
             return o;
         }
 

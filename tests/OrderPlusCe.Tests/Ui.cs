@@ -183,6 +183,33 @@ namespace OrderPlusCe.Tests
             return dir;
         }
 
+        /// <summary>Runs SQL with values @p0, @p1… on the device's database; the first cell of the answer.</summary>
+        public static object DeviceSql(string sql, params object[] args)
+        {
+            Master.connect();
+            var cmd = Master.createCommand();
+            cmd.CommandText = sql;
+            for (int i = 0; i < args.Length; i++) cmd.Parameters.Add("@p" + i, args[i]);
+            return cmd.ExecuteScalar();
+        }
+
+        /// <summary>Runs SQL with values @p0, @p1… on the order server's database, as another device's
+        /// orders would get there; the first cell of the answer, integers as Int32.</summary>
+        public static object ServerSql(string sql, params object[] args)
+        {
+            using (var c = new Mono.Data.Sqlite.SqliteConnection("Data Source=" + Server.DbFile))
+            {
+                c.Open();
+                using (var cmd = c.CreateCommand())
+                {
+                    cmd.CommandText = sql;
+                    for (int i = 0; i < args.Length; i++) cmd.Parameters.Add(new Mono.Data.Sqlite.SqliteParameter("@p" + i, args[i]));
+                    object o = cmd.ExecuteScalar();
+                    return o is long l ? (object)(int)l : o;
+                }
+            }
+        }
+
         /// <summary>Waiter login on the keypad as Form1 runs it: seller id, password, table code.</summary>
         public static FormKeypad Login(string seller, string password, string table)
         {
