@@ -389,10 +389,11 @@ namespace com.bratanix
 
 			// ασφαλείας διάφορος του μηδενός
 			cmd.CommandText = "SELECT MENUID, MENUDES FROM menurep WHERE MENUTYPE=9 AND MENUID>0 ORDER BY MENUID";
+			SqlCeDataReader dr = null;
 			try
 			{
 				ListViewItem L;
-				SqlCeDataReader dr = cmd.ExecuteReader();
+				dr = cmd.ExecuteReader();
 				while (dr.Read())
 				{
 					C[0] = dr["MENUID"].ToString();
@@ -401,11 +402,14 @@ namespace com.bratanix
 					if ((int)dr["MENUID"] == Master.payMethod) L.Selected = true;
 					listView1.Items.Add(L);
 				}
-				dr.Close();
 			}
 			catch (Exception ex)
 			{
 				MessageBox.Show(ex.Message);
+			}
+			finally
+			{
+				if (dr != null) dr.Close();
 			}
 		}
 
@@ -420,9 +424,10 @@ namespace com.bratanix
 			string[] C = new string[2];
 
 			cmd.CommandText = "SELECT MENUID, MENUDES FROM menurep WHERE MENUTYPE=3 ORDER BY MENUID";
+			SqlCeDataReader dr = null;
 			try
 			{
-				SqlCeDataReader dr = cmd.ExecuteReader();
+				dr = cmd.ExecuteReader();
 				while (dr.Read())
 				{
 					C[0] = dr["MENUID"].ToString();
@@ -431,11 +436,14 @@ namespace com.bratanix
 					if ((int)dr["MENUID"] == Master.priceListEx) L.Selected = true;
 					listView1.Items.Add(L);
 				}
-				dr.Close();
 			}
 			catch (Exception ex)
 			{
 				MessageBox.Show(ex.Message);
+			}
+			finally
+			{
+				if (dr != null) dr.Close();
 			}
 		}
 		
@@ -467,13 +475,13 @@ namespace com.bratanix
 			{
 				for (i = 0; i < rc; i++)
 				{
-					C[0] = (string)ds1.Tables[0].Rows[i]["FULLNAME"];
-					C[1] = (string)ds1.Tables[0].Rows[i]["DEAL"] + "/" +
-						(string)ds1.Tables[0].Rows[i]["DEALBR"] + "/" + (string)ds1.Tables[0].Rows[i]["DEALME"] +
-						"/" + (string)ds1.Tables[0].Rows[i]["DEALDI"];
+					C[0] = ds1.Tables[0].Rows[i]["FULLNAME"].ToString();
+					C[1] = ds1.Tables[0].Rows[i]["DEAL"] + "/" +
+						ds1.Tables[0].Rows[i]["DEALBR"] + "/" + ds1.Tables[0].Rows[i]["DEALME"] +
+						"/" + ds1.Tables[0].Rows[i]["DEALDI"];
 
 					ListViewItem L = new ListViewItem(C);
-					if ((string)ds1.Tables[0].Rows[i]["ACCOUNT"] == Master.account)
+					if (ds1.Tables[0].Rows[i]["ACCOUNT"].ToString() == Master.account)
 						L.Selected = true;
 					listView1.Items.Add(L);
 				}

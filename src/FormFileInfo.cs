@@ -528,8 +528,8 @@ namespace com.bratanix
 					formSync.Dispose();
 				}
 				GC.Collect();
-				// After a sync the page goes back to the first one, but records keeps its old
-				// value, so the total is not counted again.
+				// After a sync the total is counted again and the page goes back to the first one.
+				records = 0;
 				currentPage = 0;
 				fill_datagrid();
 			}

@@ -99,9 +99,9 @@ namespace com.bratanix {
 			}
 			else if(todo==101 || todo==102) {
 				target=string.Format("http://{0}/ishop/restau_ce2.php?FUNCTION={1}",Master.hostIP,todo);
-				target+="&RESELID="+Uri.EscapeUriString(Master.syncUsr);
-				target+="&REPASS="+Uri.EscapeUriString(Master.syncPwd);
-				target+="&LOGINUSER="+Uri.EscapeUriString(Master.reselId.ToString());
+				target+="&RESELID="+Uri.EscapeDataString(Master.syncUsr);
+				target+="&REPASS="+Uri.EscapeDataString(Master.syncPwd);
+				target+="&LOGINUSER="+Uri.EscapeDataString(Master.reselId.ToString());
 			}
 			//
 			// fix parameters
@@ -109,26 +109,26 @@ namespace com.bratanix {
 			if(todo==2 || todo==3) {
 				switch(queryNo) {
 					case 0: // TABLES   : [RESELID]
-						target+="&XDATA[]="+Uri.EscapeUriString(row["RESELID"].ToString());
+						target+="&XDATA[]="+Uri.EscapeDataString(row["RESELID"].ToString());
 						break;
 					case 1: // USERS    : [LOGIN]
-						target+="&XDATA[]="+Uri.EscapeUriString(row["LOGIN"].ToString());
+						target+="&XDATA[]="+Uri.EscapeDataString(row["LOGIN"].ToString());
 						break;
 					case 2: // PAGES    : [PAGENO]
-						target+="&XDATA[]="+Uri.EscapeUriString(row["PAGENO"].ToString());
+						target+="&XDATA[]="+Uri.EscapeDataString(row["PAGENO"].ToString());
 						break;
 					case 3: // GROUPS   : [CODE]
-						target+="&XDATA[]="+Uri.EscapeUriString(row["CODE"].ToString());
+						target+="&XDATA[]="+Uri.EscapeDataString(row["CODE"].ToString());
 						break;
 					case 4: // SUBGROUPS: [CODE][SUBCODE]
-						target+="&XDATA[]="+Uri.EscapeUriString(row["CODE"].ToString());
-						target+="&XDATA[]="+Uri.EscapeUriString(row["SUBCODE"].ToString());
+						target+="&XDATA[]="+Uri.EscapeDataString(row["CODE"].ToString());
+						target+="&XDATA[]="+Uri.EscapeDataString(row["SUBCODE"].ToString());
 						break;
 					case 5: // ITEMS    : [CODE][SUBCODE][XTRCODE][XTRSUBCODE]
-						target+="&XDATA[]="+Uri.EscapeUriString(row["CODE"].ToString());
-						target+="&XDATA[]="+Uri.EscapeUriString(row["SUBCODE"].ToString());
-						target+="&XDATA[]="+Uri.EscapeUriString(row["XTRCODE"].ToString());
-						target+="&XDATA[]="+Uri.EscapeUriString(row["XTRSUBCODE"].ToString());
+						target+="&XDATA[]="+Uri.EscapeDataString(row["CODE"].ToString());
+						target+="&XDATA[]="+Uri.EscapeDataString(row["SUBCODE"].ToString());
+						target+="&XDATA[]="+Uri.EscapeDataString(row["XTRCODE"].ToString());
+						target+="&XDATA[]="+Uri.EscapeDataString(row["XTRSUBCODE"].ToString());
 						break;
 				}
 			}

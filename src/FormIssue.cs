@@ -326,9 +326,10 @@ namespace com.bratanix
                 "SELECT ORDLINE, ICODE, ISUBCODE, QUANTITY, STATEX FROM order_line_ex \r\n" +
                 "WHERE LOCALID={0} AND SUBID=0 \r\n"+
                 "ORDER BY ORDLINE", Master.localid);
+            SqlCeDataReader reader = null;
             try
             {
-                SqlCeDataReader reader = cmd.ExecuteReader();
+                reader = cmd.ExecuteReader();
                 while (reader.Read())
                 {
                     ico      = (string)reader["ICODE"];
@@ -362,10 +363,12 @@ namespace com.bratanix
                     }
                     listView1.Items.Add(aline);
                 }
-                reader.Close();
             }
             catch (Exception Ereader) {
                 System.Windows.Forms.MessageBox.Show(Ereader.Message);
+            }
+            finally {
+                if (reader != null) reader.Close();
             }
         }
 

@@ -598,6 +598,7 @@ namespace com.bratanix
             {
                 MessageBox.Show(ex.Message);
             }
+            sqlCeCommand.Dispose();
         }
 
         private void read_delta()
@@ -613,6 +614,7 @@ namespace com.bratanix
             {
                 Master.delta = 0.0;
             }
+            sqlCeCommand.Dispose();
         }
 
         private void read_reselpref()
@@ -780,6 +782,7 @@ namespace com.bratanix
             {
                 MessageBox.Show(ex.Message);
             }
+            sqlCeCommand.Dispose();
         }
 
         private bool login_ok(bool master_login)

@@ -69,6 +69,11 @@ namespace com.bratanix
 		protected override void Dispose( bool disposing )
 		{
 				base.Dispose(disposing);
+				if (disposing)
+				{
+					g1.Dispose();
+					font7.Dispose(); font8.Dispose(); font9.Dispose(); font10.Dispose();
+				}
 		}
 		
 		public FormSales()

@@ -124,9 +124,10 @@ namespace com.bratanix
             cmd.CommandText = String.Format(@"SELECT ORDLINE, ICODE, ISUBCODE, QUANTITY, PRICE, STATEX FROM order_line_ex 
 WHERE LOCALID={0} AND SUBID=0 
 ORDER BY ORDLINE", Master.localid);
+            SqlCeDataReader reader = null;
             try
             {
-                SqlCeDataReader reader = cmd.ExecuteReader();
+                reader = cmd.ExecuteReader();
                 while (reader.Read())
                 {
                     icode = (string)reader["ICODE"];
@@ -150,11 +151,14 @@ ORDER BY ORDLINE", Master.localid);
                     lvi.ImageIndex = get_image_index((int)reader["STATEX"]);
                     listView1.Items.Add(lvi);
                 }
-                reader.Close();
             }
             catch (Exception ex)
             {
                 MessageBox.Show(ex.Message);
+            }
+            finally
+            {
+                if (reader != null) reader.Close();
             }
         }
 
@@ -263,6 +267,7 @@ ORDER BY ORDLINE", Master.localid);
             SqlCeCommand cmd = Master.createCommand();
             int iret;
             int intline = 0;
+            System.Collections.Generic.List<int> moved = new System.Collections.Generic.List<int>();
             if (localid2 >= 0)
             {
                 if (!Master.add_main_row(localid2))
@@ -301,6 +306,7 @@ ORDER BY ORDLINE", Master.localid);
                 }
                 else if (ordline >= 0)
                 {
+                    moved.Add(ordline);
                     cmd.CommandText = String.Format("UPDATE order_line_ex SET LOCALID={0}, ORDLINE={1} WHERE LOCALID={2} AND ORDLINE={3}", localid2, ++intline, Master.localid, ordline);
                     cmd.Parameters.Clear();
                     cmd.Transaction = tx;
@@ -321,7 +327,7 @@ ORDER BY ORDLINE", Master.localid);
                         procid++;
                     }
                 }
-                else
+                else if (!moved.Contains(-ordline))   // the rest of a line that moved whole went with it
                 {
                     DataSet ds;
                     DataRow dr;

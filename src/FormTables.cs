@@ -583,8 +583,8 @@ namespace com.bratanix
 			
 			command.CommandText =
 @"SELECT T1.LOCALID, T2.* FROM order_main_ex T1 
-LEFT JOIN order_line_ex T2 ON (T2.LOCALID=T1.LOCALID)
-WHERE T2.STATEX<>3 ORDER BY T1.LOCALID, T2.ORDLINE";
+LEFT JOIN order_line_ex T2 ON (T2.LOCALID=T1.LOCALID AND T2.STATEX<>3)
+WHERE T2.LOCALID IS NULL ORDER BY T1.LOCALID, T2.ORDLINE";
 
 			ArrayList arrlist = new ArrayList();
 
@@ -648,9 +648,9 @@ WHERE T2.SUBID=0 AND T2.STATEX<>3 ";
 			// Starts with id -1 so the first row always opens a new cOID and the placeholder is
 			// never added to a1.
 			cOID o = new cOID(-1);
+			SqlCeDataReader dr = null;
 			try
 			{
-				SqlCeDataReader dr;
 				dr = command.ExecuteReader();
 				while (dr.Read())
 
@@ -694,13 +694,16 @@ WHERE T2.SUBID=0 AND T2.STATEX<>3 ";
 						o.nPrinted++;
 					}
 				}
-				dr.Close();
 
 			}
 			catch (Exception e)
 			{
 				MessageBox.Show( e.Message );
 				return;
+			}
+			finally
+			{
+				if (dr != null) dr.Close();
 			}
 			// The last order has no following LOCALID change to close it, so it is added here.
 			if (o.id >= 0)

@@ -318,7 +318,7 @@ namespace com.bratanix
 			double vMin = 0;
 			label_tbl.Text = Master.login+"#";
 			SqlCeCommand c = Master.createCommand();
-			SqlCeDataReader rd;
+			SqlCeDataReader rd = null;
 			if(c != null) {
 				c.CommandText = "SELECT COMPANY, MINORDER FROM ishop_mbr WHERE LOGIN=@p1";
 				c.Parameters.Add("@p1", Master.login);
@@ -328,9 +328,10 @@ namespace com.bratanix
 						label_tbl.Text = (string)rd["COMPANY"];
 						vMin = Convert.ToDouble(rd["MINORDER"]);
 					}
-					rd.Close();
 				} catch (Exception e2) {
 					MessageBox.Show(e2.Message);
+				} finally {
+					if(rd != null) rd.Close();
 				}
 			}
 			label_reselid.Text = Master.reselId.ToString()+"#";
@@ -364,9 +365,10 @@ namespace com.bratanix
 								String.Format(" [{0}]", (string)rd["RE_NAME"]);
 						}
 					}
-					rd.Close();
 				} catch (Exception e2) {
 					MessageBox.Show(e2.Message);
+				} finally {
+					if(rd != null) rd.Close();
 				}
 			}
 			labelValue.Text = Master.orderValue.ToString("F2");
