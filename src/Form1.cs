@@ -692,21 +692,23 @@ public class Form1 : Form
     }
 
     /// <summary>
-    /// Reads KEY=VALUE lines. A line with zero or several '=' signs, or an unknown key, is skipped.
+    /// Reads KEY=VALUE lines; the value runs to the end of the line. A line with no '=' sign, or
+    /// an unknown key, is skipped.
     /// </summary>
     private void ReadIniFile()
     {
+        StreamReader sr = null;
         try
         {
             FileInfo fi = new FileInfo(Master.IniFile);
             if (fi.Exists)
             {
-                StreamReader sr = new StreamReader(Master.IniFile);
+                sr = new StreamReader(Master.IniFile);
                 String buf;
                 while ((buf = sr.ReadLine()) != null)
                 {
                     String line = buf.Trim();
-                    String[] splited = line.Split('=');
+                    String[] splited = line.Split(new char[] { '=' }, 2);
                     if (splited.Length == 2)
                     {
                         switch (splited[0])
@@ -752,12 +754,15 @@ public class Form1 : Form
                         }
                     }
                 }
-                sr.Close();
             }
         }
         finally
         {
-            // Runs even if reading failed, so hostIP always ends up set.
+            // Runs even if reading failed, so the file is closed and hostIP always ends up set.
+            if (sr != null)
+            {
+                sr.Close();
+            }
             if (Master.hostIP == null || Master.hostIP.Trim() == String.Empty)
             {
                 Master.hostIP = "192.168.0.1";
@@ -1189,6 +1194,9 @@ public class Form1 : Form
         catch (Exception ex)
         {
             MessageBox.Show(ex.Message);
+        }
+        finally
+        {
             cmd.Dispose();
         }
     }
@@ -1224,6 +1232,9 @@ public class Form1 : Form
         catch (Exception ex)
         {
             MessageBox.Show(ex.Message);
+        }
+        finally
+        {
             cmd.Dispose();
         }
     }
@@ -1903,6 +1914,7 @@ public class Form1 : Form
           //create database
           SqlCeEngine ce = new SqlCeEngine(Master.costr);
           ce.CreateDatabase();
+          ce.Dispose();
         }
         CreateDbTables(alertForSync);
     }

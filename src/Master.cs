@@ -124,7 +124,7 @@ namespace com.bratanix
                         string line;
 						while ((line = sr.ReadLine()) != null)
 						{
-							string[] pars = line.Trim().Split(delimiters);
+							string[] pars = line.Trim().Split(delimiters, 2);
 							if( pars.Length==2 ) sle.Add( pars[0], pars[1] );
 						}
 						sr.Close();
@@ -157,7 +157,7 @@ namespace com.bratanix
 			catch (Exception e) 
 			{
 				MessageBox.Show(e.Message, title);
-				return true;
+				return false;
 			}
 		} //end fn. SaveIniFile
 
@@ -264,12 +264,15 @@ namespace com.bratanix
 			orderValue = 0;
 			ticketValue = 0;
 			ticketQua = 0;
+			SqlCeDataReader reader = null;
 			try
 			{
 				//loop lines, add main lines for calc, update combos if correct
-				SqlCeDataReader reader = cmd.ExecuteReader();
+				reader = cmd.ExecuteReader();
 				while( reader.Read() )
 				{
+					//a header without lines yet joins one empty row
+					if ( reader["ORDLINE"] is DBNull ) continue;
 					int le = (int)reader["ORDLINE"];
 					if ( ((int)reader["SUBID"])==0 ) 
 					{
@@ -295,12 +298,15 @@ namespace com.bratanix
 						pr[index] = val;
 					}
 				}
-				reader.Close();
 			} 
 			catch( Exception ex )
 			{
 				MessageBox.Show(ex.Message, title);
             }
+			finally
+			{
+				if ( reader != null ) reader.Close();
+			}
 			for( int i=0; i<n; i++ )
 			{
 				orderValue += 
@@ -890,6 +896,9 @@ VALUES (@LOCALID, @ORDLINE, @SUBID, @ICODE, @ISUBCODE, @QUANTITY, @PRICE, @STATE
             string[] oids = getVerifiedOids();
             // nothing to check
             if ( oids == null ) return false;
+            // no agent: the server would answer no rows and every local order would go
+            int aid = agentId;
+            if ( aid < 0 ) return false;
 
             // setup query for host (get pending orders):
             string ps = 
@@ -902,7 +911,7 @@ VALUES (@LOCALID, @ORDLINE, @SUBID, @ICODE, @ISUBCODE, @QUANTITY, @PRICE, @STATE
             pms.Add("RESELID", syncUsr);
             pms.Add("REPASS", syncPwd);
             pms.Add("QUERY", ps);
-            pms.Add("PARAM1", agentId.ToString());
+            pms.Add("PARAM1", aid.ToString());
             iFormSend ifm = new iFormSend(s0, pms);
             DataSet ds = ifm.Execute();
             // data error?

@@ -42,14 +42,17 @@ namespace com.bratanix
                     // Names are zero-padded to ten digits, so a plain string sort puts the highest
                     // number last. Example: 0000000009.xml sorts before 0000000010.xml.
                     Array.Sort(currDir);
-                    currName = Path.GetFileNameWithoutExtension(currDir[li - 1]);
-                    try
+                    // A name that is not a number (a stray file sorts after the numbers) is
+                    // passed over for the last numbered one before it.
+                    for (int k = li - 1; k >= 0 && j == 0; k--)
                     {
-                        // A name that is not a number restarts the count at 1, and the new file
-                        // can then replace an existing one.
-                        j = Convert.ToInt32(currName);
+                        currName = Path.GetFileNameWithoutExtension(currDir[k]);
+                        try
+                        {
+                            j = Convert.ToInt32(currName);
+                        }
+                        catch { j = 0; }
                     }
-                    catch { j = 0; }
                 }
             }
 
@@ -62,9 +65,10 @@ namespace com.bratanix
             string path2 = String.Format(@"{0}\{1:D10}.xml", dirOut, j+1);
             try
             {
-                Stream saveTo = new FileStream(path1, FileMode.Create);
-                serializer.Serialize(saveTo, iasd);
-                saveTo.Close();
+                using (Stream saveTo = new FileStream(path1, FileMode.Create))
+                {
+                    serializer.Serialize(saveTo, iasd);
+                }
                 try
                 {
                     System.IO.File.Move(path1, path2);

@@ -9,11 +9,12 @@ namespace System.Data.SqlServerCe
 {
     public enum ResultSetOptions { None = 0 }
 
-    public class SqlCeEngine
+    public class SqlCeEngine : IDisposable
     {
         string file;
         public SqlCeEngine(string connectionString) { file = SqlCeConnection.FileOf(connectionString); }
         public void CreateDatabase() { SqliteConnection.CreateFile(file); }
+        public void Dispose() { }
     }
 
     public class SqlCeConnection : IDisposable

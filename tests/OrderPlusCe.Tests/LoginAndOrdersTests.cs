@@ -291,10 +291,18 @@ VALUES (@p0, @p1, @p2, @p3, '', @p4, @p5, @p6)", localid, l[0], l[1], l[2], l[3]
 
             Ui.Run(Master.refresh_order_list);
             Assert.Empty(Ui.Shown);
-            Assert.Equal(new[] { "15|0|3", "11|" + open + "|1", "|" + other + "|5" },
-                Rows("SELECT CASE WHEN LOCALID<100 THEN LOCALID END, ORDERID, MBR_LOGIN FROM order_main_ex ORDER BY ORDERID"));
+            var orders = new[] { "15|0|3", "11|" + open + "|1", "|" + other + "|5" };
+            Assert.Equal(orders, Rows("SELECT CASE WHEN LOCALID<100 THEN LOCALID END, ORDERID, MBR_LOGIN FROM order_main_ex ORDER BY ORDERID"));
             Assert.Equal(new[] { "11|COF|1", "15|BREAD|0", "|Place holder|1" },     // the new order's placeholder line
                 Rows("SELECT CASE WHEN LOCALID<100 THEN LOCALID END, ICODE, STATEX FROM order_line_ex ORDER BY LOCALID"));
+
+            // the agent lookup finds the server down, which is back for the next request: no order is taken for ended
+            typeof(Master).GetField("_agentId", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, -1);
+            typeof(Master).GetField("lastMsg", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+            Env.Server.Stop();
+            Ui.Run(Master.refresh_order_list, f => { Env.Server.Start(int.Parse(Master.hostIP.Split(':')[1])); f.Close(); });
+            Assert.Single(Ui.Shown);
+            Assert.Equal(orders, Rows("SELECT CASE WHEN LOCALID<100 THEN LOCALID END, ORDERID, MBR_LOGIN FROM order_main_ex ORDER BY ORDERID"));
         }
 
         [Fact]
