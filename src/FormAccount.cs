@@ -202,7 +202,7 @@ namespace com.bratanix
 			this.MinimizeBox = false;
 			this.Name = "FormAccount";
 			this.Text = "ORDER Plus CE2";
-			this.Load += new EventHandler(this.Form7_Load);
+			this.Load += new EventHandler(this.FormAccount_Load);
 			this.Activated += new EventHandler(this.FormAccount_Activated);
 			this.ResumeLayout(false);
 
@@ -302,7 +302,7 @@ namespace com.bratanix
 			this.Close();
 		}
 
-		private void Form7_Load(object sender, EventArgs e)
+		private void FormAccount_Load(object sender, EventArgs e)
 		{
 			this.ok = false;
 			switch (this.level)

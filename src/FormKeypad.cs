@@ -430,15 +430,15 @@ namespace com.bratanix
             base.FormBorderStyle = FormBorderStyle.None;
             base.MaximizeBox = false;
             base.MinimizeBox = false;
-            base.Name = "Form4";
+            base.Name = "FormKeypad";
             this.Text = "ORDER Plus CE2";
-            base.Load += new EventHandler(this.Form4_Load);
+            base.Load += new EventHandler(this.FormKeypad_Load);
             this.panel1.ResumeLayout(false);
             this.panel2.ResumeLayout(false);
             base.ResumeLayout(false);
         }
 
-        private void Form4_Load(object sender, EventArgs e)
+        private void FormKeypad_Load(object sender, EventArgs e)
         {
             this.ok = false;
         }

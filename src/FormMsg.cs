@@ -144,7 +144,7 @@ namespace com.bratanix
 			this.MinimizeBox = false;
 			this.Name = "FormMsg";
 			this.Text = "ORDER Plus CE2";
-			this.Load += new EventHandler(this.Form7_Load);
+			this.Load += new EventHandler(this.FormMsg_Load);
 			this.groupBox1.ResumeLayout(false);
 			this.ResumeLayout(false);
 
@@ -157,7 +157,7 @@ namespace com.bratanix
 			this.Close();
 		}
 
-		private void Form7_Load(object sender, EventArgs e)
+		private void FormMsg_Load(object sender, EventArgs e)
 		{
 			this.ret = false;
 			if (this.func == 0)

@@ -864,9 +864,9 @@ namespace com.bratanix
 			this.MinimizeBox = false;
 			this.Name = "FormSales";
 			this.Text = "ORDER Plus CE2";
-			this.Load += new System.EventHandler(this.Form5_Load);
+			this.Load += new System.EventHandler(this.FormSales_Load);
 			this.Activated += new System.EventHandler(this.FormSales_Activated);
-			this.Closing += new CancelEventHandler(this.Form5_Closing);
+			this.Closing += new CancelEventHandler(this.FormSales_Closing);
 			this.panel1.ResumeLayout(false);
 			this.panel2.ResumeLayout(false);
 			this.panel3.ResumeLayout(false);
@@ -1538,7 +1538,7 @@ WHERE LOCALID={0} ";
 			}
 		}
 
-		private void Form5_Load(object sender, System.EventArgs e)
+		private void FormSales_Load(object sender, System.EventArgs e)
 		{
 			enable_buttons();
 			level = 0;
@@ -2871,7 +2871,7 @@ VALUES(@LOCALID, @ORDLINE, @SUBID, @ICODE, @ISUBCODE, @QUANTITY, @PRICE)";
             panel5.Hide();
         }
 
-        private void Form5_Closing(object sender, System.ComponentModel.CancelEventArgs e)
+        private void FormSales_Closing(object sender, System.ComponentModel.CancelEventArgs e)
         {
             timer1.Enabled = false;
         }

@@ -366,7 +366,7 @@ namespace com.bratanix
 			this.MinimizeBox = false;
 			this.Name = "FormTables";
 			this.Text = "ORDER Plus CE2";
-			this.Load += new System.EventHandler(this.Form6_Load);
+			this.Load += new System.EventHandler(this.FormTables_Load);
 			this.Activated += new System.EventHandler(this.FormTables_Activated);
 			this.Closing += new System.ComponentModel.CancelEventHandler(this.FormTables_Closing);
 			this.ResumeLayout(false);
@@ -528,7 +528,7 @@ namespace com.bratanix
 		/// Permissions are read before the list is drawn, so the pay and receipt buttons match the
 		/// current user.
 		/// </summary>
-		private void Form6_Load(object sender, System.EventArgs e)
+		private void FormTables_Load(object sender, System.EventArgs e)
 		{
 			Master.refresh_order_list();
 			//
