@@ -241,7 +241,7 @@ VALUES (@p0, @p1, @p2, @p3, '', @p4, @p5, @p6)", localid, l[0], l[1], l[2], l[3]
                 seen.AddRange(Rows("SELECT ORDLINE, ICODE, STATEX, PRICE FROM order_line_ex"));
                 Ui.Invoke(f, "Button211_Click");              // pay
                 f.Close();
-            }), Ui.Click("Button2ΟΚ"), Keys("10"));
+            }), Ui.Click("Button2Ok"), Keys("10"));
             // no open orders list: the table's server order was not fetched
             Assert.Equal(new[] { "FormKeypad", "FormSales", "FormPay", "FormKeypad" }, Ui.Shown);
             Assert.Equal(new[] { "1|BEER|2|4.4" }, seen);
@@ -421,7 +421,7 @@ VALUES (@p0, @p1, @p2, @p3, '', @p4, @p5, @p6)", localid, l[0], l[1], l[2], l[3]
                 Pick(f, 0, "buttonPay_Click");
                 seen.Add(Orders(f).Count + " rows");
                 f.Close();
-            }), Ui.On<FormPay>(f => { seen.Add(f.Controls.Find("labelValue", true)[0].Text + " OK " + f.Controls.Find("Button2ΟΚ", true)[0].Enabled); f.Close(); }), Ui.Click("Button2ΟΚ"), Keys("20"));
+            }), Ui.On<FormPay>(f => { seen.Add(f.Controls.Find("labelValue", true)[0].Text + " OK " + f.Controls.Find("Button2Ok", true)[0].Enabled); f.Close(); }), Ui.Click("Button2Ok"), Keys("20"));
             Assert.Equal(new[] { "FormTables", "FormPay", "FormPay", "FormKeypad" }, Ui.Shown);
             Assert.Equal(new[] { "Table 4|t|2|3|11.88@1", "11.88 OK False", "Table 4|t|2|3|11.88@2", "1 rows" }, seen);
             Assert.Equal("110|11.88|20", string.Join("|", Env.ServerSql("SELECT STATE || '|' || PAYVALUE || '|' || CASH FROM order_main")));

@@ -311,7 +311,7 @@ namespace OrderPlusCe.Tests
             Do("Button2S_Click", Ui.On<FormPay>(p =>
             {
                 value = p.Controls.Find("labelValue", true)[0].Text;
-                okOn = p.Controls.Find("Button2ΟΚ", true)[0].Enabled;
+                okOn = p.Controls.Find("Button2Ok", true)[0].Enabled;
                 Ui.Invoke(p, "Button2Can_Click");
             }));
             Assert.Equal("21.42", value);

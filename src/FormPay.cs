@@ -4,10 +4,7 @@ using System.Windows.Forms;
 using System.Data;
 using System.Data.SqlServerCe;
 using System.Collections.Specialized; //NameValueCollection
-using System.Windows.Forms;
 using OpenNETCF.Windows.Forms;
-
-using com.bratanix;
 
 namespace com.bratanix
 {
@@ -25,7 +22,7 @@ namespace com.bratanix
 		private System.Windows.Forms.Label label_ticket;
 		private System.Windows.Forms.Label label12;
 		private System.Windows.Forms.Label label_left;
-		private OpenNETCF.Windows.Forms.Button2 Button2ΟΚ;
+		private OpenNETCF.Windows.Forms.Button2 Button2Ok;
 		private System.Windows.Forms.Label label14;
 		private System.Windows.Forms.Timer timer1;
 		private OpenNETCF.Windows.Forms.Button2 buttonZ;
@@ -69,7 +66,7 @@ namespace com.bratanix
 			this.label12 = new System.Windows.Forms.Label();
 			this.label_left = new System.Windows.Forms.Label();
 			this.label14 = new System.Windows.Forms.Label();
-			this.Button2ΟΚ = new OpenNETCF.Windows.Forms.Button2();
+			this.Button2Ok = new OpenNETCF.Windows.Forms.Button2();
 			this.timer1 = new System.Windows.Forms.Timer();
 			this.buttonZ = new OpenNETCF.Windows.Forms.Button2();
 			this.buttonCash = new OpenNETCF.Windows.Forms.Button2();
@@ -191,20 +188,20 @@ namespace com.bratanix
 			this.label14.Size = new System.Drawing.Size(88, 20);
 			this.label14.Text = "Υπόλοιπο";
 			// 
-			// Button2ΟΚ
+			// Button2Ok
 			// 
-			this.Button2ΟΚ.BackColor = System.Drawing.Color.WhiteSmoke;
-			this.Button2ΟΚ.BorderStyle = System.Windows.Forms.BorderStyle.FixedSingle;
-			this.Button2ΟΚ.Font = new System.Drawing.Font("Tahoma", 14F, System.Drawing.FontStyle.Bold);
-			this.Button2ΟΚ.ForeColor = System.Drawing.SystemColors.ControlText;
-			this.Button2ΟΚ.ImageIndex = -1;
-			this.Button2ΟΚ.ImageList = null;
-			this.Button2ΟΚ.Location = new System.Drawing.Point(64, 192);
-			this.Button2ΟΚ.Name = "Button2ΟΚ";
-			this.Button2ΟΚ.Size = new System.Drawing.Size(128, 48);
-			this.Button2ΟΚ.TabIndex = 0;
-			this.Button2ΟΚ.Text = "OK";
-			this.Button2ΟΚ.Click += new System.EventHandler(this.Button2ΟΚ_Click);
+			this.Button2Ok.BackColor = System.Drawing.Color.WhiteSmoke;
+			this.Button2Ok.BorderStyle = System.Windows.Forms.BorderStyle.FixedSingle;
+			this.Button2Ok.Font = new System.Drawing.Font("Tahoma", 14F, System.Drawing.FontStyle.Bold);
+			this.Button2Ok.ForeColor = System.Drawing.SystemColors.ControlText;
+			this.Button2Ok.ImageIndex = -1;
+			this.Button2Ok.ImageList = null;
+			this.Button2Ok.Location = new System.Drawing.Point(64, 192);
+			this.Button2Ok.Name = "Button2Ok";
+			this.Button2Ok.Size = new System.Drawing.Size(128, 48);
+			this.Button2Ok.TabIndex = 0;
+			this.Button2Ok.Text = "OK";
+			this.Button2Ok.Click += new System.EventHandler(this.Button2Ok_Click);
 			// 
 			// timer1
 			// 
@@ -274,7 +271,7 @@ namespace com.bratanix
 			this.Controls.Add(this.Button2Can);
 			this.Controls.Add(this.buttonCash);
 			this.Controls.Add(this.buttonZ);
-			this.Controls.Add(this.Button2ΟΚ);
+			this.Controls.Add(this.Button2Ok);
 			this.Controls.Add(this.label_left);
 			this.Controls.Add(this.label14);
 			this.Controls.Add(this.label_ticket);
@@ -301,7 +298,7 @@ namespace com.bratanix
 
 		private void FormPay_Load(object sender, System.EventArgs e)
 		{
-			Button2ΟΚ.Enabled &= Master.canRedeemOrder;
+			Button2Ok.Enabled &= Master.canRedeemOrder;
 			Master.connect();
 			ok = false;
 			Master.getOrderTotals();
@@ -413,7 +410,7 @@ namespace com.bratanix
 		}
 
 		public void EnableOkButton(bool enbl) {
-			Button2ΟΚ.Enabled = enbl;
+			Button2Ok.Enabled = enbl;
 		}
 
 		private bool getFiloOrderValue() {
@@ -467,7 +464,7 @@ namespace com.bratanix
 			return true;
 		}
 
-		private void Button2ΟΚ_Click(object sender, System.EventArgs e) {
+		private void Button2Ok_Click(object sender, System.EventArgs e) {
 			ok = true;
 			this.Close();
 		}
