@@ -1418,7 +1418,7 @@ public class Form1 : Form
             rdr = cmd.ExecuteReader();
             while (rdr.Read())
             {
-                ordlines.Add(((Object)rdr["ORDLINE"]).ToString());
+                ordlines.Add(rdr["ORDLINE"].ToString());
             }
             rdr.Close();
         }
@@ -1458,7 +1458,7 @@ public class Form1 : Form
         String[] sa = new String[n];
         for (int j = 0; j < n; j++)
         {
-            sa[j] = ((Object)dv[j]["ORDLINE"]).ToString();
+            sa[j] = dv[j]["ORDLINE"].ToString();
         }
         //
         // send order
@@ -1470,7 +1470,7 @@ public class Form1 : Form
         n2.Add("TODO", "1");
         n2.Add("LOCALID", Master.localid.ToString());
         n2.Add("ORDERID", orderid.ToString());
-        n2.Add("MBR_LOGIN", Master.login.ToString());
+        n2.Add("MBR_LOGIN", Master.login);
         n2.Add("RESELID", Master.reselId.ToString());
         n2.Add("DISCOUNT", Master.discount.ToString());
         n2.Add("INHOUSE", "0");
@@ -1479,14 +1479,14 @@ public class Form1 : Form
         for (int j = 0; j < n; j++)
         {
             String sj = j.ToString();
-            n2.Add("ORDLINE[" + sj + "]", ((Object)dv[j]["ORDLINE"]).ToString());
-            n2.Add("SUBID[" + sj + "]", ((Object)dv[j]["SUBID"]).ToString());
-            n2.Add("ICODE[" + sj + "]", ((Object)dv[j]["ICODE"]).ToString());
-            n2.Add("ISUBCODE[" + sj + "]", ((Object)dv[j]["ISUBCODE"]).ToString());
-            n2.Add("QUANTITY[" + sj + "]", ((Object)dv[j]["QUANTITY"]).ToString());
-            n2.Add("PRICE[" + sj + "]", ((Object)dv[j]["PRICE"]).ToString());
-            n2.Add("DISC[" + sj + "]", ((Object)dv[j]["DISC"]).ToString());
-            n2.Add("COMMENTS[" + sj + "]", ((Object)dv[j]["COMMENTS"]).ToString());
+            n2.Add("ORDLINE[" + sj + "]", dv[j]["ORDLINE"].ToString());
+            n2.Add("SUBID[" + sj + "]", dv[j]["SUBID"].ToString());
+            n2.Add("ICODE[" + sj + "]", dv[j]["ICODE"].ToString());
+            n2.Add("ISUBCODE[" + sj + "]", dv[j]["ISUBCODE"].ToString());
+            n2.Add("QUANTITY[" + sj + "]", dv[j]["QUANTITY"].ToString());
+            n2.Add("PRICE[" + sj + "]", dv[j]["PRICE"].ToString());
+            n2.Add("DISC[" + sj + "]", dv[j]["DISC"].ToString());
+            n2.Add("COMMENTS[" + sj + "]", dv[j]["COMMENTS"].ToString());
         }
         //
         n2.Add("FILOPRLIST", Master.priceListEx.ToString());
@@ -1541,7 +1541,7 @@ public class Form1 : Form
                 {
                     cmd.Parameters.Clear();
                     int listatus;
-                    String s1 = ((Object)dv[j]["ORDLINE"]).ToString();
+                    String s1 = dv[j]["ORDLINE"].ToString();
                     // When the server reply named this line, its mapped status wins. Otherwise the
                     // line falls back to 1, or to 2 in filoxenia mode. The async and training
                     // paths leave n3 empty, so they always use the fallback.
@@ -1687,7 +1687,7 @@ public class Form1 : Form
         n2.Add("TODO", "3");
         n2.Add("LOCALID", Master.localid.ToString());
         n2.Add("ORDERID", orderid.ToString());
-        n2.Add("MBR_LOGIN", Master.login.ToString());
+        n2.Add("MBR_LOGIN", Master.login);
         n2.Add("RESELID", Master.reselId.ToString());
         n2.Add("DISCOUNT", Master.discount.ToString());
         // VALUE and CASH go out with two decimals, for example 12.5 becomes "12.50".
@@ -1772,7 +1772,7 @@ public class Form1 : Form
             rdr = cmd.ExecuteReader();
             while (rdr.Read())
             {
-                arymenus.Add(((Object)rdr["ORDLINE"]).ToString());
+                arymenus.Add(rdr["ORDLINE"].ToString());
             }
             rdr.Close();
         }

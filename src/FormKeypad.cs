@@ -488,7 +488,7 @@ namespace com.bratanix
 
         private void Button20_Click(object sender, EventArgs e)
         {
-            string text = ((OpenNETCF.Windows.Forms.Button2)sender).Text.ToString();
+            string text = ((OpenNETCF.Windows.Forms.Button2)sender).Text;
             if (string.Compare(text, "Spc", true) == 0)
             {
                 this.input = this.input + " ";
@@ -549,7 +549,7 @@ namespace com.bratanix
             Master.connect();
             int num;
             System.Data.SqlServerCe.SqlCeCommand sqlCeCommand = Master.createCommand();
-            sqlCeCommand.CommandText = string.Format("SELECT PNAME, PVALUE FROM agent_main WHERE PNAME IN ('DELTA_ROUNDUP', 'VALUECALCMETHOD', 'ABC_CUSTOMER') ", new object[0]);
+            sqlCeCommand.CommandText = "SELECT PNAME, PVALUE FROM agent_main WHERE PNAME IN ('DELTA_ROUNDUP', 'VALUECALCMETHOD', 'ABC_CUSTOMER') ";
             try
             {
                 System.Data.SqlServerCe.SqlCeDataReader sqlCeDataReader = sqlCeCommand.ExecuteReader();
@@ -605,7 +605,7 @@ namespace com.bratanix
         {
             Master.connect();
             System.Data.SqlServerCe.SqlCeCommand sqlCeCommand = Master.createCommand();
-            sqlCeCommand.CommandText = string.Format("SELECT DELTA FROM ishop_priseason WHERE FROMDAY<=GETDATE() AND TILLDAY>=GETDATE() ORDER BY FROMDAY DESC", new object[0]);
+            sqlCeCommand.CommandText = "SELECT DELTA FROM ishop_priseason WHERE FROMDAY<=GETDATE() AND TILLDAY>=GETDATE() ORDER BY FROMDAY DESC";
             try
             {
                 Master.delta = Convert.ToDouble(Master.executeScalar(sqlCeCommand, 0.0));

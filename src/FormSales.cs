@@ -2298,8 +2298,8 @@ VALUES(@LOCALID, @ORDLINE, @SUBID, @ICODE, @ISUBCODE, @QUANTITY, @PRICE)";
 			nvc.Add("TODO", "5");
 			nvc.Add("LOCALID", Master.localid.ToString());
 			nvc.Add("ORDERID", Master.getOrderId().ToString());
-			nvc.Add("MBR_LOGIN", Master.login.ToString());
-			nvc.Add("OLD_LOGIN", old_login.ToString());
+			nvc.Add("MBR_LOGIN", Master.login);
+			nvc.Add("OLD_LOGIN", old_login);
 			nvc.Add("RESELID", Master.reselId.ToString());
 			nvc.Add("DISCOUNT", Master.discount.ToString());
 
@@ -2633,7 +2633,7 @@ VALUES(@LOCALID, @ORDLINE, @SUBID, @ICODE, @ISUBCODE, @QUANTITY, @PRICE)";
             nvc.Add("TODO", "4");
             nvc.Add("LOCALID", Master.localid.ToString());
             nvc.Add("ORDERID", orderid.ToString());
-            nvc.Add("MBR_LOGIN", Master.login.ToString());
+            nvc.Add("MBR_LOGIN", Master.login);
             nvc.Add("RESELID", Master.reselId.ToString());
             nvc.Add("DISCOUNT", Master.discount.ToString());
 

@@ -202,7 +202,7 @@ ORDER BY ORDLINE", Master.localid);
             nvc.Add("SYNCID", Master.syncUsr);
             nvc.Add("REPASS", Master.syncPwd);
             nvc.Add("TODO", "6");
-            nvc.Add("MBR_LOGIN", Master.login.ToString());
+            nvc.Add("MBR_LOGIN", Master.login);
             nvc.Add("RESELID", Master.reselId.ToString());
             nvc.Add("DISCOUNT", Master.discount.ToString());
             nvc.Add("INHOUSE", "0");

@@ -678,8 +678,8 @@ VALUES (@LOCALID, @ORDLINE, @SUBID, @ICODE, @ISUBCODE, @QUANTITY, @PRICE, @STATE
 				cmd.Parameters["@LOCALID"].Value = localid;
 				cmd.Parameters["@ORDLINE"].Value = row["ORDLINE"];
 				cmd.Parameters["@SUBID"].Value = row["SUBID"];
-				cmd.Parameters["@ICODE"].Value = ((object)row["ICODE"]).ToString();
-				cmd.Parameters["@ISUBCODE"].Value = ((object)row["ISUBCODE"]).ToString();
+				cmd.Parameters["@ICODE"].Value = row["ICODE"].ToString();
+				cmd.Parameters["@ISUBCODE"].Value = row["ISUBCODE"].ToString();
 				cmd.Parameters["@QUANTITY"].Value = row["QUANTITY"];
 				cmd.Parameters["@PRICE"].Value = row["GTPRICE"];
 				rm = 1;
@@ -740,7 +740,7 @@ VALUES (@LOCALID, @ORDLINE, @SUBID, @ICODE, @ISUBCODE, @QUANTITY, @PRICE, @STATE
 				SqlCeDataReader reader = cmd.ExecuteReader();
 				while( reader.Read() )
 				{
-					ln.Add( ((object)reader["ORDLINE"]).ToString() );
+					ln.Add( reader["ORDLINE"].ToString() );
 				}
 				reader.Close();
 			} 
@@ -1098,7 +1098,7 @@ VALUES (@LOCALID, @ORDLINE, @SUBID, @ICODE, @ISUBCODE, @QUANTITY, @PRICE, @STATE
                 SqlCeDataReader reader = cmd.ExecuteReader();
                 while (reader.Read())
                 {
-                    aa.Add(((object)reader["ORDERID"]).ToString());
+                    aa.Add(reader["ORDERID"].ToString());
                 }
                 reader.Close();
             }
@@ -1132,7 +1132,7 @@ VALUES (@LOCALID, @ORDLINE, @SUBID, @ICODE, @ISUBCODE, @QUANTITY, @PRICE, @STATE
 				SqlCeDataReader reader = cmdL.ExecuteReader();
 				while( reader.Read() )
 				{
-					aa.Add( ((object)reader["LOCALID"]).ToString() );
+					aa.Add( reader["LOCALID"].ToString() );
 				}
 				reader.Close();
 			} 

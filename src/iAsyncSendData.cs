@@ -68,8 +68,7 @@ namespace com.bratanix
         {
             localid = Master.localid;
             creDayTime = DateTime.Now;
-            // The enum is narrowed to byte first, so values above 255 would wrap.
-            todo = (byte)xtodo;
+            todo = (int)xtodo;
             url = xurl;
             pvarList = new ArrayList();
 
