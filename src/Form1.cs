@@ -1332,8 +1332,8 @@ public class Form1 : Form
     {
         // Splits on both CR and LF, so a CRLF reply yields empty entries between lines; those fail
         // the two-part check and are skipped.
-        String s = s1; // "ORDERID=3456\r\nORDLINE=1/2/1\r\nORDLINE=2/1/1";
-        String[] lines = s.Split(new char[] { '\r', '\n' });
+        // s1 is, for example, "ORDERID=3456\r\nORDLINE=1/2/1\r\nORDLINE=2/1/1".
+        String[] lines = s1.Split(new char[] { '\r', '\n' });
         char[] AXIS = new char[1] { '=' };
         char[] SLASH = new char[1] { '/' };
         int n = lines.Length;

@@ -254,79 +254,63 @@ namespace com.bratanix
 			{
 				case 0:
 					{
-						String t3 = "SELECT COUNT(*) FROM reseller";
-						String t4 = "SELECT RESELID, RE_NAME FROM reseller";
-						fill_from_query(t3, t4);
-						int fx1 = ceMaiReseller ? 7 : 0;
-						enable_buttons(fx1);
+						fill_from_query("SELECT COUNT(*) FROM reseller",
+							"SELECT RESELID, RE_NAME FROM reseller");
+						enable_buttons(ceMaiReseller ? 7 : 0);
 						break;
 					}
 				case 1:
 					{
-						String t5 = "ishop_mbr";
-						fill_from_table(t5);
-						int fx2 = ceMaiFiles ? 7 : 0;
-						enable_buttons(fx2);
+						fill_from_table("ishop_mbr");
+						enable_buttons(ceMaiFiles ? 7 : 0);
 						break;
 					}
 				case 2:
 					{
-						String t6 = "ishop_ctg";
-						fill_from_table(t6);
-						int fx3 = ceMaiFiles ? 7 : 0;
-						enable_buttons(fx3);
+						fill_from_table("ishop_ctg");
+						enable_buttons(ceMaiFiles ? 7 : 0);
 						break;
 					}
 				case 3:
 					{
-						String t7 = "ishop_item";
-						fill_from_table(t7);
-						int fx4 = ceMaiFiles ? 7 : 0;
-						enable_buttons(fx4);
+						fill_from_table("ishop_item");
+						enable_buttons(ceMaiFiles ? 7 : 0);
 						break;
 					}
 				case 4:
 					{
-						String t8 = "SELECT COUNT(*) FROM ishop_subitem";
-						String t9 = "SELECT T2.NAME, T1.* FROM ishop_subitem T1 LEFT JOIN ishop_item T2 ON (T2.CODE=T1.CODE) ORDER BY T1.CODE";
-						fill_from_query(t8, t9);
-						int fx5 = ceMaiFiles ? 7 : 0;
-						enable_buttons(fx5);
+						fill_from_query("SELECT COUNT(*) FROM ishop_subitem",
+							"SELECT T2.NAME, T1.* FROM ishop_subitem T1 LEFT JOIN ishop_item T2 ON (T2.CODE=T1.CODE) ORDER BY T1.CODE");
+						enable_buttons(ceMaiFiles ? 7 : 0);
 						break;
 					}
 				case 5:
 					{
-						String t10 = "SELECT COUNT(*) FROM ishop_xtra";
-						String t11 = "SELECT T1.CODE, T1.SUBCODE, T2.NAME, T1.XTYPE, T1.XTRCODE, T1.XTRSUBCODE, T3.NAME, T1.PRICE2\r\nFROM ishop_xtra T1\r\nLEFT JOIN ishop_item T2 ON (T2.CODE=T1.CODE)\r\nLEFT JOIN ishop_item T3 ON (T3.CODE=T1.XTRCODE)\r\nORDER BY T1.CODE, T1.SUBCODE";
-						fill_from_query(t10, t11);
-						int fx6 = ceMaiFiles ? 7 : 0;
-						enable_buttons(fx6);
+						fill_from_query("SELECT COUNT(*) FROM ishop_xtra",
+							"SELECT T1.CODE, T1.SUBCODE, T2.NAME, T1.XTYPE, T1.XTRCODE, T1.XTRSUBCODE, T3.NAME, T1.PRICE2\r\nFROM ishop_xtra T1\r\nLEFT JOIN ishop_item T2 ON (T2.CODE=T1.CODE)\r\nLEFT JOIN ishop_item T3 ON (T3.CODE=T1.XTRCODE)\r\nORDER BY T1.CODE, T1.SUBCODE");
+						enable_buttons(ceMaiFiles ? 7 : 0);
 						break;
 					}
 				// Cases 6 to 10 never call enable_buttons, so the buttons stay hidden from the
 				// enable_buttons(0) in buttonOpen_Click.
 				case 6:
 					{
-						String t12 = "ishop_priseason";
-						fill_from_table(t12);
+						fill_from_table("ishop_priseason");
 						break;
 					}
 				case 7:
 					{
-						String t13 = "reselpref";
-						fill_from_table(t13);
+						fill_from_table("reselpref");
 						break;
 					}
 				case 8:
 					{
-						String t14 = "menurep";
-						fill_from_table(t14);
+						fill_from_table("menurep");
 						break;
 					}
 				case 9:
 					{
-						String t15 = "agent_main";
-						fill_from_table(t15);
+						fill_from_table("agent_main");
 						break;
 					}
 				case 10:

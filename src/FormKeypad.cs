@@ -445,8 +445,7 @@ namespace com.bratanix
 
         private void Button2Can_Click(object sender, EventArgs e)
         {
-            int num = this.level;
-            switch (num)
+            switch (this.level)
             {
                 case 0:
                 case 3:
@@ -474,7 +473,7 @@ namespace com.bratanix
                     }
                 default:
                     {
-                        if (num != 23)
+                        if (this.level != 23)
                         {
                             break;
                         }
@@ -636,47 +635,46 @@ namespace com.bratanix
                     {
                         num = 0;
                     }
-                    string text = sqlCeDataReader["PNAME"].ToString();
-                    string text2 = text;
-                    if (text2 != null)
+                    string pname = sqlCeDataReader["PNAME"].ToString();
+                    if (pname != null)
                     {
-                        if (!(text2 == "CE_ORDSEL"))
+                        if (!(pname == "CE_ORDSEL"))
                         {
-                            if (!(text2 == "CE_REQUEST_ROOM"))
+                            if (!(pname == "CE_REQUEST_ROOM"))
                             {
-                                if (!(text2 == "CE_TOTDISC_ON_ITEM"))
+                                if (!(pname == "CE_TOTDISC_ON_ITEM"))
                                 {
-                                    if (!(text2 == "CE_CTG_VIEWSEQ"))
+                                    if (!(pname == "CE_CTG_VIEWSEQ"))
                                     {
-                                        if (!(text2 == "CE_ITEM_VIEWSEQ"))
+                                        if (!(pname == "CE_ITEM_VIEWSEQ"))
                                         {
-                                            if (!(text2 == "CE_ISSUE_MAKESEL"))
+                                            if (!(pname == "CE_ISSUE_MAKESEL"))
                                             {
-                                                if (!(text2 == "CE_ASYNCSEND"))
+                                                if (!(pname == "CE_ASYNCSEND"))
                                                 {
-                                                    if (!(text2 == "CE_SPLIT_ORDER"))
+                                                    if (!(pname == "CE_SPLIT_ORDER"))
                                                     {
-                                                        if (!(text2 == "CAN_REDEEM_OPEN"))
+                                                        if (!(pname == "CAN_REDEEM_OPEN"))
                                                         {
-                                                            if (!(text2 == "CAN_ISSUE_ORDER"))
+                                                            if (!(pname == "CAN_ISSUE_ORDER"))
                                                             {
-                                                                if (!(text2 == "CAN_REDEEM_ORDER"))
+                                                                if (!(pname == "CAN_REDEEM_ORDER"))
                                                                 {
-                                                                    if (!(text2 == "CAN_CHARGE_ONTHEHOUSE"))
+                                                                    if (!(pname == "CAN_CHARGE_ONTHEHOUSE"))
                                                                     {
-                                                                        if (!(text2 == "CAN_TREAT_ORDER"))
+                                                                        if (!(pname == "CAN_TREAT_ORDER"))
                                                                         {
-                                                                            if (!(text2 == "OTHER_RESELLER"))
+                                                                            if (!(pname == "OTHER_RESELLER"))
                                                                             {
-                                                                                if (!(text2 == "BTN_CASH"))
+                                                                                if (!(pname == "BTN_CASH"))
                                                                                 {
-                                                                                    if (!(text2 == "BTN_ISSUE_Z"))
+                                                                                    if (!(pname == "BTN_ISSUE_Z"))
                                                                                     {
-                                                                                        if (!(text2 == "BTN_MOVETABLE"))
+                                                                                        if (!(pname == "BTN_MOVETABLE"))
                                                                                         {
-                                                                                            if (!(text2 == "ALLOWITEMPRI2"))
+                                                                                            if (!(pname == "ALLOWITEMPRI2"))
                                                                                             {
-                                                                                                if (text2 == "ALLOWTOTALDISC")
+                                                                                                if (pname == "ALLOWTOTALDISC")
                                                                                                 {
                                                                                                     Master.canSetTotDiscount = Convert.ToBoolean(num);
                                                                                                 }

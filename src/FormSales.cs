@@ -1448,15 +1448,14 @@ WHERE PAGENO NOT LIKE '%.%' ";
 		private int get_image_index(int printx, int statex)
 		{
 			int ret = -1;
-			int s1x = statex;
-			if (s1x == 1) // unsent
+			if (statex == 1) // unsent
 			{
 				if (printx > 0) // printed
 					ret = 3; // send (printed)
 				else
 					ret = 1; // send
 			}
-			else if (s1x == 2)
+			else if (statex == 2)
 				ret = 2; // sent
 			else
 				ret = 0; // blank
