@@ -281,7 +281,7 @@ public class Form1 : Form
   RE_BARCODE NVARCHAR(100), 
   RE_NAME NVARCHAR(100), 
   PRIMARY KEY (RESELID) )";
-        Form1.createDbTable1(cmd, t1, stmt);
+        Form1.createDbTable(cmd, t1, stmt);
     }
 
     public static void createTblIshopMbr(SqlCeCommand cmd)
@@ -301,7 +301,7 @@ public class Form1 : Form
   LASTUPDATE DATETIME NOT NULL,
   PRIMARY KEY  (LOGIN),
   UNIQUE (PLANID,LOGIN) )";
-        Form1.createDbTable1(cmd, t1, stmt);
+        Form1.createDbTable(cmd, t1, stmt);
     }
 
     public static void createTblIshopCtg(SqlCeCommand cmd)
@@ -318,7 +318,7 @@ public class Form1 : Form
   LASTUPDATE DATETIME NOT NULL,
   PRIMARY KEY  (PAGENO),
   UNIQUE (VIEWSEQ, PAGENO) )";
-        Form1.createDbTable1(cmd, t1, stmt);
+        Form1.createDbTable(cmd, t1, stmt);
     }
 
     public static void createTblIshopItem(SqlCeCommand cmd)
@@ -360,7 +360,7 @@ public class Form1 : Form
             Master.connect();
             cmd = Master.createCommand();
         }
-        Form1.createDbTable1(cmd, t1, stmt);
+        Form1.createDbTable(cmd, t1, stmt);
         cmd.CommandText = String.Format("CREATE INDEX idx1 ON {0} " + 
 "(NAME,CODE)",t1);
         cmd.ExecuteNonQuery();
@@ -383,7 +383,7 @@ public class Form1 : Form
             Master.connect();
             cmd = Master.createCommand();
         }
-        Form1.createDbTable1(cmd, t1, stmt);
+        Form1.createDbTable(cmd, t1, stmt);
         cmd.CommandText = String.Format("CREATE INDEX idx1 ON {0} " + 
 "(PAGEX,NAME,CODE)",t1);
         cmd.ExecuteNonQuery();
@@ -403,7 +403,7 @@ public class Form1 : Form
   DISCOUNT numeric(10,4) default NULL,
   LASTUPDATE DATETIME NOT NULL,
   PRIMARY KEY  (CODE,PRLISTNO) )";
-        Form1.createDbTable1(cmd, t1, stmt);
+        Form1.createDbTable(cmd, t1, stmt);
     }
 
     public static void createTblIshopPriseason(SqlCeCommand cmd)
@@ -415,7 +415,7 @@ public class Form1 : Form
   DELTA numeric(10,4) NOT NULL,
   LASTUPDATE DATETIME NOT NULL,
   PRIMARY KEY  (FROMDAY) )";
-        Form1.createDbTable1(cmd, t1, stmt);
+        Form1.createDbTable(cmd, t1, stmt);
     }
 
     public static void createTblIshopSubitem(SqlCeCommand cmd)
@@ -432,7 +432,7 @@ public class Form1 : Form
   SUBDEPTH numeric(10,3) default NULL,
   LASTUPDATE DATETIME NOT NULL,
   PRIMARY KEY  (CODE,SUBCODE) )";
-        Form1.createDbTable1(cmd, t1, stmt);
+        Form1.createDbTable(cmd, t1, stmt);
     }
 
     public static void createTblIshopXtra(SqlCeCommand cmd)
@@ -458,7 +458,7 @@ public class Form1 : Form
             Master.connect();
             cmd = Master.createCommand();
         }
-        Form1.createDbTable1(cmd, t1, stmt);
+        Form1.createDbTable(cmd, t1, stmt);
         cmd.CommandText = String.Format("CREATE INDEX idx1 ON {0} " +
 "(CODE,SUBCODE,VIEWSEQ,XTRCODE,XTRSUBCODE)", t1);
         cmd.ExecuteNonQuery();
@@ -473,7 +473,7 @@ public class Form1 : Form
   PVALUE nvarchar(255) NOT NULL default '',
   LASTUPDATE DATETIME NOT NULL,
   PRIMARY KEY  (RESELID,PNAME) )";
-        Form1.createDbTable1(cmd, t1, stmt);
+        Form1.createDbTable(cmd, t1, stmt);
     }
 
     public static void createTblMenurep(SqlCeCommand cmd)
@@ -486,7 +486,7 @@ public class Form1 : Form
   MENUDES nvarchar(100) default NULL,
   LASTUPDATE DATETIME NOT NULL,
   PRIMARY KEY  (MENUTYPE,MENUID) )";
-        Form1.createDbTable1(cmd, t1, stmt);
+        Form1.createDbTable(cmd, t1, stmt);
     }
 
     public static void createTblAgentMain(SqlCeCommand cmd)
@@ -497,14 +497,14 @@ public class Form1 : Form
   PVALUE nvarchar(255) default NULL,
   LASTUPDATE DATETIME NOT NULL,
   PRIMARY KEY  (PNAME) )";
-        Form1.createDbTable1(cmd, t1, stmt);
+        Form1.createDbTable(cmd, t1, stmt);
     }
 
     /// <summary>
     /// Drops any existing table of that name first. Calling this on an existing table therefore
     /// wipes its data. A failing DROP, for example because the table is missing, is ignored.
     /// </summary>
-    private static void createDbTable1(SqlCeCommand cmd,String t1,String stmt)
+    private static void createDbTable(SqlCeCommand cmd,String t1,String stmt)
     {
         if (cmd == null)
         {
@@ -645,7 +645,7 @@ public class Form1 : Form
   DISCOUNT numeric(15,4) NOT NULL DEFAULT 0.0,
   ISLOCKED smallint NOT NULL default 0,
   PRIMARY KEY (LOCALID) )";
-                Form1.createDbTable1(cmd, t1, stmt);
+                Form1.createDbTable(cmd, t1, stmt);
                 // The index is created only together with the table. A table that already exists
                 // keeps whatever indexes it has.
                 cmd.CommandText = String.Format("CREATE INDEX idx1 ON {0} " +
@@ -671,7 +671,7 @@ public class Form1 : Form
   DISC numeric(15,4) NOT NULL DEFAULT 0.0, 
   COMMENTS nvarchar(255) NOT NULL DEFAULT '', 
   PRIMARY KEY (LOCALID, ORDLINE, SUBID) )";
-                Form1.createDbTable1(cmd, t1, stmt);
+                Form1.createDbTable(cmd, t1, stmt);
             }
         }
         catch (Exception ex)
@@ -1141,9 +1141,9 @@ public class Form1 : Form
             Master.update_filo_master(true);
         }
         //
-        Form frmseal = new FormSales();
-        frmseal.ShowDialog();
-        frmseal.Dispose();
+        Form frmsales = new FormSales();
+        frmsales.ShowDialog();
+        frmsales.Dispose();
         System.GC.Collect();
       }
       fkeypad.Dispose();
@@ -1334,12 +1334,12 @@ public class Form1 : Form
         // the two-part check and are skipped.
         // s1 is, for example, "ORDERID=3456\r\nORDLINE=1/2/1\r\nORDLINE=2/1/1".
         String[] lines = s1.Split(new char[] { '\r', '\n' });
-        char[] AXIS = new char[1] { '=' };
+        char[] EQUALS = new char[1] { '=' };
         char[] SLASH = new char[1] { '/' };
         int n = lines.Length;
         for (int i = 0; i < n; i++)
         {
-            String[] splited = lines[i].Split(AXIS);
+            String[] splited = lines[i].Split(EQUALS);
             if (splited.Length == 2 && splited[0] == "ORDERID")
             {
                 try
@@ -1597,7 +1597,7 @@ public class Form1 : Form
         // or  whether there is a listed item with valid subid != 0 and statex == 0
         //
         bool hasCompleted = false;
-        bool hasIssued = false;
+        bool hasUnissued = false;
         cmd.CommandText = String.Format(
 @"SELECT STATEX FROM order_line_ex WHERE LOCALID={0} AND SUBID=0",Master.localid);
         cmd.Parameters.Clear();
@@ -1617,12 +1617,11 @@ public class Form1 : Form
                     Master.ShowMessage("Υπάρχουν είδη μη εκτελεσμένα!");
                     return false;
                 }
-                // Status 1 means executed but no receipt yet. hasIssued is therefore set when an
-                // unissued line exists, despite its name.
+                // Status 1 means executed but no receipt yet.
                 if (stateX == 1) // executed but not issued
                 {
                     hasCompleted = true;
-                    hasIssued = true;
+                    hasUnissued = true;
                 }
                 else if (stateX > 1) // executed and issued
                 {
@@ -1640,7 +1639,7 @@ public class Form1 : Form
             Master.ShowMessage("Δεν υπάρχουν είδη που εκτελέσθηκαν!");
             return false;
         }
-        if (hasIssued)
+        if (hasUnissued)
         {
             // Unissued lines stop payment outright unless filoxenia mode or allow_redeem_open is
             // on; even then the user must confirm.

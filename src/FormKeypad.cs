@@ -5,6 +5,7 @@ namespace com.bratanix
     using System.Drawing;
     using System.Globalization;
     using System.Windows.Forms;
+    using System.Data.SqlServerCe;
     using OpenNETCF.Media;
 
     public class FormKeypad : Form
@@ -106,7 +107,7 @@ namespace com.bratanix
 
         private void InitializeComponent()
         {
-            ComponentResourceManager componentResourceManager = new ComponentResourceManager(typeof(FormKeypad));
+            ComponentResourceManager resources = new ComponentResourceManager(typeof(FormKeypad));
             this.label1 = new Label();
             this.labelInput = new Label();
             this.Button2Can = new OpenNETCF.Windows.Forms.Button2();
@@ -152,7 +153,7 @@ namespace com.bratanix
             this.Button2Can.BorderStyle = BorderStyle.Fixed3D;
             this.Button2Can.Font = new Font("Tahoma", 14f, FontStyle.Bold);
             this.Button2Can.ForeColor = Color.Black;
-            this.Button2Can.Image = (Image)componentResourceManager.GetObject("Button2Can.Image");
+            this.Button2Can.Image = (Image)resources.GetObject("Button2Can.Image");
             this.Button2Can.ImageIndex = -1;
             this.Button2Can.ImageList = null;
             this.Button2Can.Location = new Point(256, 192);
@@ -171,7 +172,7 @@ namespace com.bratanix
             this.Button21.Size = new Size(64, 48);
             this.Button21.TabIndex = 14;
             this.Button21.Text = "1";
-            this.Button21.Click += new EventHandler(this.Button20_Click);
+            this.Button21.Click += new EventHandler(this.ButtonKey_Click);
             this.Button22.BackColor = Color.WhiteSmoke;
             this.Button22.BorderStyle = BorderStyle.Fixed3D;
             this.Button22.Font = new Font("Tahoma", 14f, FontStyle.Bold);
@@ -183,7 +184,7 @@ namespace com.bratanix
             this.Button22.Size = new Size(64, 48);
             this.Button22.TabIndex = 13;
             this.Button22.Text = "2";
-            this.Button22.Click += new EventHandler(this.Button20_Click);
+            this.Button22.Click += new EventHandler(this.ButtonKey_Click);
             this.Button23.BackColor = Color.WhiteSmoke;
             this.Button23.BorderStyle = BorderStyle.Fixed3D;
             this.Button23.Font = new Font("Tahoma", 14f, FontStyle.Bold);
@@ -195,7 +196,7 @@ namespace com.bratanix
             this.Button23.Size = new Size(64, 48);
             this.Button23.TabIndex = 12;
             this.Button23.Text = "3";
-            this.Button23.Click += new EventHandler(this.Button20_Click);
+            this.Button23.Click += new EventHandler(this.ButtonKey_Click);
             this.Button24.BackColor = Color.WhiteSmoke;
             this.Button24.BorderStyle = BorderStyle.Fixed3D;
             this.Button24.Font = new Font("Tahoma", 14f, FontStyle.Bold);
@@ -207,7 +208,7 @@ namespace com.bratanix
             this.Button24.Size = new Size(64, 48);
             this.Button24.TabIndex = 11;
             this.Button24.Text = "4";
-            this.Button24.Click += new EventHandler(this.Button20_Click);
+            this.Button24.Click += new EventHandler(this.ButtonKey_Click);
             this.Button25.BackColor = Color.WhiteSmoke;
             this.Button25.BorderStyle = BorderStyle.Fixed3D;
             this.Button25.Font = new Font("Tahoma", 14f, FontStyle.Bold);
@@ -219,7 +220,7 @@ namespace com.bratanix
             this.Button25.Size = new Size(64, 48);
             this.Button25.TabIndex = 10;
             this.Button25.Text = "5";
-            this.Button25.Click += new EventHandler(this.Button20_Click);
+            this.Button25.Click += new EventHandler(this.ButtonKey_Click);
             this.Button26.BackColor = Color.WhiteSmoke;
             this.Button26.BorderStyle = BorderStyle.Fixed3D;
             this.Button26.Font = new Font("Tahoma", 14f, FontStyle.Bold);
@@ -231,7 +232,7 @@ namespace com.bratanix
             this.Button26.Size = new Size(64, 48);
             this.Button26.TabIndex = 9;
             this.Button26.Text = "6";
-            this.Button26.Click += new EventHandler(this.Button20_Click);
+            this.Button26.Click += new EventHandler(this.ButtonKey_Click);
             this.Button27.BackColor = Color.WhiteSmoke;
             this.Button27.BorderStyle = BorderStyle.Fixed3D;
             this.Button27.Font = new Font("Tahoma", 14f, FontStyle.Bold);
@@ -243,7 +244,7 @@ namespace com.bratanix
             this.Button27.Size = new Size(64, 48);
             this.Button27.TabIndex = 8;
             this.Button27.Text = "7";
-            this.Button27.Click += new EventHandler(this.Button20_Click);
+            this.Button27.Click += new EventHandler(this.ButtonKey_Click);
             this.Button28.BackColor = Color.WhiteSmoke;
             this.Button28.BorderStyle = BorderStyle.Fixed3D;
             this.Button28.Font = new Font("Tahoma", 14f, FontStyle.Bold);
@@ -255,7 +256,7 @@ namespace com.bratanix
             this.Button28.Size = new Size(64, 48);
             this.Button28.TabIndex = 7;
             this.Button28.Text = "8";
-            this.Button28.Click += new EventHandler(this.Button20_Click);
+            this.Button28.Click += new EventHandler(this.ButtonKey_Click);
             this.Button29.BackColor = Color.WhiteSmoke;
             this.Button29.BorderStyle = BorderStyle.Fixed3D;
             this.Button29.Font = new Font("Tahoma", 14f, FontStyle.Bold);
@@ -267,7 +268,7 @@ namespace com.bratanix
             this.Button29.Size = new Size(64, 48);
             this.Button29.TabIndex = 6;
             this.Button29.Text = "9";
-            this.Button29.Click += new EventHandler(this.Button20_Click);
+            this.Button29.Click += new EventHandler(this.ButtonKey_Click);
             this.Button20.BackColor = Color.WhiteSmoke;
             this.Button20.BorderStyle = BorderStyle.Fixed3D;
             this.Button20.Font = new Font("Tahoma", 14f, FontStyle.Bold);
@@ -279,7 +280,7 @@ namespace com.bratanix
             this.Button20.Size = new Size(64, 48);
             this.Button20.TabIndex = 5;
             this.Button20.Text = "0";
-            this.Button20.Click += new EventHandler(this.Button20_Click);
+            this.Button20.Click += new EventHandler(this.ButtonKey_Click);
             this.Button2Pt.BackColor = Color.WhiteSmoke;
             this.Button2Pt.BorderStyle = BorderStyle.Fixed3D;
             this.Button2Pt.Font = new Font("Tahoma", 14f, FontStyle.Bold);
@@ -485,16 +486,16 @@ namespace com.bratanix
             this.level = 0;
         }
 
-        private void Button20_Click(object sender, EventArgs e)
+        private void ButtonKey_Click(object sender, EventArgs e)
         {
-            string text = ((OpenNETCF.Windows.Forms.Button2)sender).Text;
-            if (string.Compare(text, "Spc", true) == 0)
+            string key = ((OpenNETCF.Windows.Forms.Button2)sender).Text;
+            if (string.Compare(key, "Spc", true) == 0)
             {
                 this.input = this.input + " ";
             }
-            else if (text != "~")
+            else if (key != "~")
             {
-                this.input = this.input + text;
+                this.input = this.input + key;
             }
             if (!this.Button2Abc.Enabled && this.input.Length >= 2 && this.input[0] == '0')
             {
@@ -525,16 +526,16 @@ namespace com.bratanix
             {
                 return false;
             }
-            System.Data.SqlServerCe.SqlCeCommand sqlCeCommand = Master.createCommand();
-            if (sqlCeCommand == null)
+            SqlCeCommand cmd = Master.createCommand();
+            if (cmd == null)
             {
                 return false;
             }
-            sqlCeCommand.CommandText = "SELECT COUNT(*) FROM ishop_mbr WHERE LOGIN=@p1";
-            sqlCeCommand.Parameters.Add(new System.Data.SqlServerCe.SqlCeParameter("@p1", this.input.Trim()));
-            int num = (int)Master.executeScalar(sqlCeCommand, 0);
-            sqlCeCommand.Dispose();
-            if (num == 1)
+            cmd.CommandText = "SELECT COUNT(*) FROM ishop_mbr WHERE LOGIN=@p1";
+            cmd.Parameters.Add(new SqlCeParameter("@p1", this.input.Trim()));
+            int count = (int)Master.executeScalar(cmd, 0);
+            cmd.Dispose();
+            if (count == 1)
             {
                 return true;
             }
@@ -546,21 +547,21 @@ namespace com.bratanix
         private void read_agent_main()
         {
             Master.connect();
-            int num;
-            System.Data.SqlServerCe.SqlCeCommand sqlCeCommand = Master.createCommand();
-            sqlCeCommand.CommandText = "SELECT PNAME, PVALUE FROM agent_main WHERE PNAME IN ('DELTA_ROUNDUP', 'VALUECALCMETHOD', 'ABC_CUSTOMER') ";
+            int pvalue;
+            SqlCeCommand cmd = Master.createCommand();
+            cmd.CommandText = "SELECT PNAME, PVALUE FROM agent_main WHERE PNAME IN ('DELTA_ROUNDUP', 'VALUECALCMETHOD', 'ABC_CUSTOMER') ";
             try
             {
-                System.Data.SqlServerCe.SqlCeDataReader sqlCeDataReader = sqlCeCommand.ExecuteReader();
-                while (sqlCeDataReader.Read())
+                SqlCeDataReader reader = cmd.ExecuteReader();
+                while (reader.Read())
                 {
-                    string text = sqlCeDataReader["PNAME"].ToString();
-                    switch (text)
+                    string pname = reader["PNAME"].ToString();
+                    switch (pname)
                     {
                         case "DELTA_ROUNDUP":
                             try
                             {
-                                Master.delta_roundup = Convert.ToInt32(sqlCeDataReader["PVALUE"]);
+                                Master.delta_roundup = Convert.ToInt32(reader["PVALUE"]);
                             }
                             catch
                             {
@@ -570,19 +571,19 @@ namespace com.bratanix
                         case "VALUECALCMETHOD":
                             try
                             {
-                                num = Convert.ToInt32(sqlCeDataReader["PVALUE"]);
+                                pvalue = Convert.ToInt32(reader["PVALUE"]);
                             }
                             catch
                             {
-                                num = 0;
+                                pvalue = 0;
                             }
-                            Master.isFiloxenia = (num == 1);
+                            Master.isFiloxenia = (pvalue == 1);
                             break;
                         case "ABC_CUSTOMER":
                             try
                             {
-                                num = Convert.ToInt32(sqlCeDataReader["PVALUE"]);
-                                Master.abc_customer = (num > 0);
+                                pvalue = Convert.ToInt32(reader["PVALUE"]);
+                                Master.abc_customer = (pvalue > 0);
                             }
                             catch
                             {
@@ -591,51 +592,51 @@ namespace com.bratanix
                             break;
                     }
                 }
-                sqlCeDataReader.Close();
+                reader.Close();
             }
             catch (System.Exception ex)
             {
                 MessageBox.Show(ex.Message);
             }
-            sqlCeCommand.Dispose();
+            cmd.Dispose();
         }
 
         private void read_delta()
         {
             Master.connect();
-            System.Data.SqlServerCe.SqlCeCommand sqlCeCommand = Master.createCommand();
-            sqlCeCommand.CommandText = "SELECT DELTA FROM ishop_priseason WHERE FROMDAY<=GETDATE() AND TILLDAY>=GETDATE() ORDER BY FROMDAY DESC";
+            SqlCeCommand cmd = Master.createCommand();
+            cmd.CommandText = "SELECT DELTA FROM ishop_priseason WHERE FROMDAY<=GETDATE() AND TILLDAY>=GETDATE() ORDER BY FROMDAY DESC";
             try
             {
-                Master.delta = Convert.ToDouble(Master.executeScalar(sqlCeCommand, 0.0));
+                Master.delta = Convert.ToDouble(Master.executeScalar(cmd, 0.0));
             }
             catch
             {
                 Master.delta = 0.0;
             }
-            sqlCeCommand.Dispose();
+            cmd.Dispose();
         }
 
         private void read_reselpref()
         {
             Master.connect();
-            int num;
-            System.Data.SqlServerCe.SqlCeCommand sqlCeCommand = Master.createCommand();
-            sqlCeCommand.CommandText = string.Format("SELECT PNAME, PVALUE FROM reselpref WHERE RESELID={0}", Master.reselId);
+            int pvalue;
+            SqlCeCommand cmd = Master.createCommand();
+            cmd.CommandText = string.Format("SELECT PNAME, PVALUE FROM reselpref WHERE RESELID={0}", Master.reselId);
             try
             {
-                System.Data.SqlServerCe.SqlCeDataReader sqlCeDataReader = sqlCeCommand.ExecuteReader();
-                while (sqlCeDataReader.Read())
+                SqlCeDataReader reader = cmd.ExecuteReader();
+                while (reader.Read())
                 {
                     try
                     {
-                        num = Convert.ToInt32(sqlCeDataReader["PVALUE"]);
+                        pvalue = Convert.ToInt32(reader["PVALUE"]);
                     }
                     catch
                     {
-                        num = 0;
+                        pvalue = 0;
                     }
-                    string pname = sqlCeDataReader["PNAME"].ToString();
+                    string pname = reader["PNAME"].ToString();
                     if (pname != null)
                     {
                         if (!(pname == "CE_ORDSEL"))
@@ -676,97 +677,97 @@ namespace com.bratanix
                                                                                             {
                                                                                                 if (pname == "ALLOWTOTALDISC")
                                                                                                 {
-                                                                                                    Master.canSetTotDiscount = Convert.ToBoolean(num);
+                                                                                                    Master.canSetTotDiscount = Convert.ToBoolean(pvalue);
                                                                                                 }
                                                                                             }
                                                                                             else
                                                                                             {
-                                                                                                Master.canChangePrice = Convert.ToBoolean(num);
+                                                                                                Master.canChangePrice = Convert.ToBoolean(pvalue);
                                                                                             }
                                                                                         }
                                                                                         else
                                                                                         {
-                                                                                            Master.btnMetafora = Convert.ToBoolean(num);
+                                                                                            Master.btnMetafora = Convert.ToBoolean(pvalue);
                                                                                         }
                                                                                     }
                                                                                     else
                                                                                     {
-                                                                                        Master.btnIssueZ = Convert.ToBoolean(num);
+                                                                                        Master.btnIssueZ = Convert.ToBoolean(pvalue);
                                                                                     }
                                                                                 }
                                                                                 else
                                                                                 {
-                                                                                    Master.btnCash = Convert.ToBoolean(num);
+                                                                                    Master.btnCash = Convert.ToBoolean(pvalue);
                                                                                 }
                                                                             }
                                                                             else
                                                                             {
-                                                                                Master.otherReseller = Convert.ToBoolean(num);
+                                                                                Master.otherReseller = Convert.ToBoolean(pvalue);
                                                                             }
                                                                         }
                                                                         else
                                                                         {
-                                                                            Master.canTreatOrder = Convert.ToBoolean(num);
+                                                                            Master.canTreatOrder = Convert.ToBoolean(pvalue);
                                                                         }
                                                                     }
                                                                     else
                                                                     {
-                                                                        Master.canChargeOTH = Convert.ToBoolean(num);
+                                                                        Master.canChargeOTH = Convert.ToBoolean(pvalue);
                                                                     }
                                                                 }
                                                                 else
                                                                 {
-                                                                    Master.canRedeemOrder = Convert.ToBoolean(num);
+                                                                    Master.canRedeemOrder = Convert.ToBoolean(pvalue);
                                                                 }
                                                             }
                                                             else
                                                             {
-                                                                Master.canIssueOrder = Convert.ToBoolean(num);
+                                                                Master.canIssueOrder = Convert.ToBoolean(pvalue);
                                                             }
                                                         }
                                                         else
                                                         {
-                                                            Master.allow_redeem_open = Convert.ToBoolean(num);
+                                                            Master.allow_redeem_open = Convert.ToBoolean(pvalue);
                                                         }
                                                     }
                                                     else
                                                     {
-                                                        Master.splitOrder = Convert.ToBoolean(num);
+                                                        Master.splitOrder = Convert.ToBoolean(pvalue);
                                                     }
                                                 }
                                                 else
                                                 {
-                                                    Master.asyncSend = Convert.ToBoolean(num);
+                                                    Master.asyncSend = Convert.ToBoolean(pvalue);
                                                 }
                                             }
                                             else
                                             {
-                                                Master.issueMakeSel = Convert.ToBoolean(num);
+                                                Master.issueMakeSel = Convert.ToBoolean(pvalue);
                                             }
                                         }
                                         else
                                         {
-                                            Master.itemViewSeq = num;
+                                            Master.itemViewSeq = pvalue;
                                         }
                                     }
                                     else
                                     {
-                                        Master.ctgViewSeq = num;
+                                        Master.ctgViewSeq = pvalue;
                                     }
                                 }
                                 else
                                 {
-                                    Master.totDiscOnItem = Convert.ToBoolean(num);
+                                    Master.totDiscOnItem = Convert.ToBoolean(pvalue);
                                 }
                             }
                             else
                             {
-                                Master.needAskForRoom = num;
+                                Master.needAskForRoom = pvalue;
                             }
                         }
                         else
                         {
-                            Master.ordSel = num;
+                            Master.ordSel = pvalue;
                             if (Master.ordSel < 1)
                             {
                                 Master.ordSel = 1;
@@ -774,13 +775,13 @@ namespace com.bratanix
                         }
                     }
                 }
-                sqlCeDataReader.Close();
+                reader.Close();
             }
             catch (System.Exception ex)
             {
                 MessageBox.Show(ex.Message);
             }
-            sqlCeCommand.Dispose();
+            cmd.Dispose();
         }
 
         private bool login_ok(bool master_login)
@@ -790,17 +791,17 @@ namespace com.bratanix
             {
                 return false;
             }
-            System.Data.SqlServerCe.SqlCeCommand sqlCeCommand = Master.createCommand();
-            if (sqlCeCommand == null)
+            SqlCeCommand cmd = Master.createCommand();
+            if (cmd == null)
             {
                 return false;
             }
-            sqlCeCommand.CommandText = "SELECT COUNT(*) FROM reseller WHERE RESELID=@p1 AND PASSWD=@p2";
-            sqlCeCommand.Parameters.Add(new System.Data.SqlServerCe.SqlCeParameter("@p1", this.userId));
-            sqlCeCommand.Parameters.Add(new System.Data.SqlServerCe.SqlCeParameter("@p2", this.password));
-            int num = (int)Master.executeScalar(sqlCeCommand, 0);
-            sqlCeCommand.Dispose();
-            if (num != 1)
+            cmd.CommandText = "SELECT COUNT(*) FROM reseller WHERE RESELID=@p1 AND PASSWD=@p2";
+            cmd.Parameters.Add(new SqlCeParameter("@p1", this.userId));
+            cmd.Parameters.Add(new SqlCeParameter("@p2", this.password));
+            int count = (int)Master.executeScalar(cmd, 0);
+            cmd.Dispose();
+            if (count != 1)
             {
                 return false;
             }
@@ -975,10 +976,10 @@ namespace com.bratanix
                 FormAccount formAccount = new FormAccount();
                 formAccount.level = 0;
                 formAccount.ShowDialog();
-                bool flag = formAccount.ok;
+                bool chosen = formAccount.ok;
                 formAccount.Dispose();
                 GC.Collect();
-                if (!flag)
+                if (!chosen)
                 {
                     return false;
                 }
@@ -1020,7 +1021,7 @@ namespace com.bratanix
 
         private void set_ButtonLabels()
         {
-            OpenNETCF.Windows.Forms.Button2[] array = new OpenNETCF.Windows.Forms.Button2[]
+            OpenNETCF.Windows.Forms.Button2[] keys = new OpenNETCF.Windows.Forms.Button2[]
             {
                 this.Button21,
                 this.Button22,
@@ -1045,41 +1046,41 @@ namespace com.bratanix
                 this.Button2Pt.ForeColor = Color.Black;
                 this.Button2Pt.Text = "123";
             }
-            string text;
+            string labels;
             switch (this.buttonShowState)
             {
                 default:
-                    text = "1234567890";
+                    labels = "1234567890";
                     break;
                 case 1:
-                    text = "@ADGJMPTW ";
+                    labels = "@ADGJMPTW ";
                     break;
                 case 2:
-                    text = "*BEHKNQUX/";
+                    labels = "*BEHKNQUX/";
                     break;
                 case 3:
-                    text = "+CFILORVY-";
+                    labels = "+CFILORVY-";
                     break;
                 case 4:
-                    text = "ΓΔΘΛΞΠΣΦΨΩ";
+                    labels = "ΓΔΘΛΞΠΣΦΨΩ";
                     break;
                 case 5:
-                    text = ".!$%:,S#Z;";
+                    labels = ".!$%:,S#Z;";
                     break;
             }
             for (int i = 0; i < 10; i++)
             {
-                if (text.Substring(i, 1) == " ")
+                if (labels.Substring(i, 1) == " ")
                 {
-                    array[i].Text = "Spc";
+                    keys[i].Text = "Spc";
                 }
-                else if (text[i] == '~')
+                else if (labels[i] == '~')
                 {
-                    array[i].Text = "";
+                    keys[i].Text = "";
                 }
                 else
                 {
-                    array[i].Text = text.Substring(i, 1);
+                    keys[i].Text = labels.Substring(i, 1);
                 }
             }
         }
@@ -1091,10 +1092,10 @@ namespace com.bratanix
                 FormAccount formAccount = new FormAccount();
                 formAccount.level = 2;
                 formAccount.ShowDialog();
-                bool flag = formAccount.ok;
+                bool chosen = formAccount.ok;
                 formAccount.Dispose();
                 GC.Collect();
-                if (flag && Master.payMethod != 0)
+                if (chosen && Master.payMethod != 0)
                 {
                     this.dvalue = Master.vPay;
                     this.ok = true;
@@ -1133,7 +1134,7 @@ namespace com.bratanix
         private void enableButtonsForFilo()
         {
             bool enabled;
-            OpenNETCF.Windows.Forms.Button2[] array = new OpenNETCF.Windows.Forms.Button2[]
+            OpenNETCF.Windows.Forms.Button2[] buttons = new OpenNETCF.Windows.Forms.Button2[]
             {
                 this.Button21,
                 this.Button22,
@@ -1157,9 +1158,9 @@ namespace com.bratanix
             {
                 enabled = true;
             }
-            for (int i = 0; i < array.Length; i++)
+            for (int i = 0; i < buttons.Length; i++)
             {
-                array[i].Enabled = enabled;
+                buttons[i].Enabled = enabled;
             }
         }
 
@@ -1258,23 +1259,23 @@ namespace com.bratanix
                 this.labelInput.Text = this._input;
                 if (this._level == 4)
                 {
-                    double num;
+                    double amount;
                     try
                     {
-                        num = double.Parse(this._input);
+                        amount = double.Parse(this._input);
                     }
                     catch
                     {
-                        num = 0.0;
+                        amount = 0.0;
                         this.labelInput.Text = (this._input = "");
                     }
-                    if (num < Master.vPay)
+                    if (amount < Master.vPay)
                     {
                         this.labelResta.Text = "Error";
                         this.Button2Ok.Enabled = false;
                         return;
                     }
-                    this.labelResta.Text = (num - Master.vPay).ToString("F2");
+                    this.labelResta.Text = (amount - Master.vPay).ToString("F2");
                     this.Button2Ok.Enabled = true;
                 }
             }
