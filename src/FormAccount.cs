@@ -324,7 +324,7 @@ namespace com.bratanix
 		private bool refresh_account()
 		{
 			string q = "SELECT ACCOUNT, FULLNAME, DEAL, DEALBR, DEALME, DEALDI FROM ishop_filo_room WHERE AGENTID=? AND ROOMNR=?";
-			string param1 = "http://" + Master.hostIP + "/ishop/ishop_xml.php";
+			string url = "http://" + Master.hostIP + "/ishop/ishop_xml.php";
 
 			NameValueCollection nvc = new NameValueCollection();
 			nvc.Add("RESELID", Master.syncUsr);
@@ -333,15 +333,15 @@ namespace com.bratanix
 			nvc.Add("PARAM1", Master.agentId.ToString());
 			nvc.Add("PARAM2", Master.room);
 
-			FormMsg frm3 = new FormMsg();
-			iFormSend sendIt = new iFormSend(param1, nvc);
-			frm3.msgLabel.Text = "Γίνεται επικοινωνία με την βάση.\r\nΠαρακαλώ περιμένετε...";
-			frm3.func = 2;
-			frm3.Show();
-			frm3.Refresh();
+			FormMsg fm = new FormMsg();
+			iFormSend sendIt = new iFormSend(url, nvc);
+			fm.msgLabel.Text = "Γίνεται επικοινωνία με την βάση.\r\nΠαρακαλώ περιμένετε...";
+			fm.func = 2;
+			fm.Show();
+			fm.Refresh();
 			ds1 = sendIt.Execute();
-			frm3.Close();
-			frm3.Dispose();
+			fm.Close();
+			fm.Dispose();
 			if (ds1 == null)
 			{
 				Master.ShowMessage(sendIt.message);
@@ -357,8 +357,8 @@ namespace com.bratanix
 				Master.ShowMessage("Λάθος αριθμός δωματίου ή δεν υπάρχει ανοιχτός λογαριασμός!");
 				return false;
 			}
-			object[] Parameters = ds1.Tables[0].Rows[0].ItemArray;
-			if (Parameters.Length < 6)
+			object[] fields = ds1.Tables[0].Rows[0].ItemArray;
+			if (fields.Length < 6)
 			{
 				Master.ShowMessage("Error: not enough fields in data record!");
 				return false;

@@ -31,12 +31,12 @@ namespace com.bratanix
 				// Page count is the ceiling of records/rpp: 250 records at 100 per page gives 2
 				// remainder 50, so 3 pages. rpp must be nonzero here; the constructor and
 				// buttonSet_Click keep it at 10 or more.
-				int num = records / rpp;
+				int pages = records / rpp;
 				if (records % rpp > 0)
 				{
-					num++;
+					pages++;
 				}
-				label_pgno.Text = String.Format("{0}/{1}", _currentPage + 1, num);
+				label_pgno.Text = String.Format("{0}/{1}", _currentPage + 1, pages);
 			}
 		}
 
@@ -61,8 +61,8 @@ namespace com.bratanix
 			if (files != null)
 			{
 				Array.Sort<string>(files);
-				string text;
-				string text2;
+				string created;
+				string accessed;
 				foreach (var file in files)
 				{
 					// A file whose times cannot be read still gets a row, with the exception
@@ -70,25 +70,25 @@ namespace com.bratanix
 					try
 					{
 						var fileCreationTime = System.IO.File.GetCreationTime(file);
-						text = fileCreationTime.ToString();
+						created = fileCreationTime.ToString();
 					}
 					catch (Exception ex)
 					{
-						text = ex.Message;
+						created = ex.Message;
 					}
 					try
 					{
 						var fileAccessTime = System.IO.File.GetLastAccessTime(file);
-						text2 = fileAccessTime.ToString();
+						accessed = fileAccessTime.ToString();
 					}
 					catch (Exception ex)
 					{
-						text2 = ex.Message;
+						accessed = ex.Message;
 					}
 					dataTable.Rows.Add(new object[] {
 						System.IO.Path.GetFileName(file),
-						text,
-						text2
+						created,
+						accessed
 					});
 				}
 			}
@@ -202,33 +202,33 @@ namespace com.bratanix
 				var reader = sqlCeCommand.ExecuteReader();
 				while (reader.Read())
 				{
-					int num;
+					int pvalue;
 					try
 					{
 						// A PVALUE that will not convert counts as 0, so the permission stays off
 						// rather than failing the whole read.
-						num = Convert.ToInt32(reader["PVALUE"]);
+						pvalue = Convert.ToInt32(reader["PVALUE"]);
 					}
 					catch
 					{
-						num = 0;
+						pvalue = 0;
 					}
-					string text = reader["PNAME"].ToString();
-					if (text != null)
+					string pname = reader["PNAME"].ToString();
+					if (pname != null)
 					{
 						// CE_MAI_RESELLER is handled and continues, CE_MAI_FILES breaks out of the
 						// switch to the assignment below, and any other name continues past it.
-						switch (text)
+						switch (pname)
 						{
 							case "CE_MAI_RESELLER":
-							ceMaiReseller = Convert.ToBoolean(num);
+							ceMaiReseller = Convert.ToBoolean(pvalue);
 							continue;
 							case "CE_MAI_FILES":
 							break;
 							default:
 							continue;
 						}
-						ceMaiFiles = Convert.ToBoolean(num);
+						ceMaiFiles = Convert.ToBoolean(pvalue);
 					}
 				}
 				reader.Close();
@@ -332,14 +332,14 @@ namespace com.bratanix
 		private void go_next_page(object sender, EventArgs e)
 		{
 			groupBox1.Show();
-			// Same ceiling as in the currentPage setter; with no records num is 0, the test fails
+			// Same ceiling as in the currentPage setter; with no records pages is 0, the test fails
 			// and the page never moves.
-			int num = records / rpp;
+			int pages = records / rpp;
 			if (records % rpp > 0)
 			{
-				num++;
+				pages++;
 			}
-			if (currentPage < num - 1)
+			if (currentPage < pages - 1)
 			{
 				currentPage++;
 				fill_datagrid();

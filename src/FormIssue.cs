@@ -313,7 +313,7 @@ namespace com.bratanix
 
             string ico, iscode, itemname;
             ListViewItem aline;
-            string[] toss = new String[3];
+            string[] cols = new String[3];
 
             SqlCeCommand cmd = Master.createCommand();
             if (cmd == null)
@@ -350,10 +350,10 @@ namespace com.bratanix
                         }
                         itemname = itemname + " " + subname;
                     }
-                    toss[0] = itemname.Trim();
-                    toss[1] = Convert.ToDouble(reader["QUANTITY"]).ToString();
-                    toss[2] = reader["ORDLINE"].ToString();
-                    aline = new ListViewItem(toss);
+                    cols[0] = itemname.Trim();
+                    cols[1] = Convert.ToDouble(reader["QUANTITY"]).ToString();
+                    cols[2] = reader["ORDLINE"].ToString();
+                    aline = new ListViewItem(cols);
                     // Image for statex
                     aline.ImageIndex = get_image_index((int)reader["STATEX"]);
                     // Icon 1 lines start checked.

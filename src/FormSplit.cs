@@ -260,12 +260,12 @@ ORDER BY ORDLINE", Master.localid);
             int i, ct;
             int nct = listView1.Items.Count;
             int ordline;
-            int nret;
+            int statex;
             double quantity;
             int procid = 0;
             Master.connect();
             SqlCeCommand cmd = Master.createCommand();
-            int iret;
+            int subrow;
             int intline = 0;
             System.Collections.Generic.List<int> moved = new System.Collections.Generic.List<int>();
             if (localid2 >= 0)
@@ -282,7 +282,7 @@ ORDER BY ORDLINE", Master.localid);
 
                 cmd.CommandText = String.Format("SELECT STATEX FROM order_line_ex WHERE LOCALID={0} AND ORDLINE={1} AND SUBID=0", Master.localid, Math.Abs(ordline));
                 cmd.Parameters.Clear();
-                nret = Convert.ToInt32(Master.executeScalar(cmd, 0));
+                statex = Convert.ToInt32(Master.executeScalar(cmd, 0));
 
                 if (listView1.Items[i].Checked)
                 {
@@ -295,7 +295,7 @@ ORDER BY ORDLINE", Master.localid);
                         return false;
                     }
 
-                    if (nret > 0)           // printed rows
+                    if (statex > 0)           // printed rows
                     {
                         nvc.Add(String.Format("LOCALID[{0}]", procid), Master.localid.ToString());
                         nvc.Add(String.Format("ORDLINE[{0}]", procid), ordline.ToString());
@@ -315,7 +315,7 @@ ORDER BY ORDLINE", Master.localid);
                         return false;
                     }
 
-                    if (nret > 0)
+                    if (statex > 0)
                     {
                         nvc.Add(String.Format("LOCALID[{0}]", procid), Master.localid.ToString());
                         nvc.Add(String.Format("ORDLINE[{0}]", procid), ordline.ToString());
@@ -374,7 +374,7 @@ ORDER BY ORDLINE", Master.localid);
                         return false;
                     }
 
-                    if (nret > 0)
+                    if (statex > 0)
                     {
                         nvc.Add(String.Format("LOCALID[{0}]", procid), Master.localid.ToString());
                         nvc.Add(String.Format("ORDLINE[{0}]", procid), Math.Abs(ordline).ToString());
@@ -412,13 +412,13 @@ ORDER BY ORDLINE", Master.localid);
                             (LOCALID, ORDLINE, SUBID, ICODE, ISUBCODE, QUANTITY, PRICE, ISTICKET, STATEX) VALUES
                             (@LOCALID, @ORDLINE, @SUBID, @ICODE, @ISUBCODE, @QUANTITY, @PRICE, @ISTICKET, @STATEX)";
                     ct = ds.Tables[0].Rows.Count;
-                    for (iret = 0; iret < ct; iret++)
+                    for (subrow = 0; subrow < ct; subrow++)
                     {
                         cmd.Parameters.Clear();
-                        dr = ds.Tables[0].Rows[iret];
+                        dr = ds.Tables[0].Rows[subrow];
                         cmd.Parameters.Add(new SqlCeParameter("@LOCALID", localid2));
                         cmd.Parameters.Add(new SqlCeParameter("@ORDLINE", intline));
-                        cmd.Parameters.Add(new SqlCeParameter("@SUBID", iret + 1));
+                        cmd.Parameters.Add(new SqlCeParameter("@SUBID", subrow + 1));
                         cmd.Parameters.Add(new SqlCeParameter("@ICODE", dr["ICODE"]));
                         cmd.Parameters.Add(new SqlCeParameter("@ISUBCODE", dr["ISUBCODE"]));
                         cmd.Parameters.Add(new SqlCeParameter("@QUANTITY", dr["QUANTITY"]));
@@ -431,14 +431,14 @@ ORDER BY ORDLINE", Master.localid);
                             return false;
                         }
 
-                        if (nret > 0)
+                        if (statex > 0)
                         {
                             nvc.Add(String.Format("LOCALID[{0}]", procid), Master.localid.ToString());
                             nvc.Add(String.Format("ORDLINE[{0}]", procid), Math.Abs(ordline).ToString());
                             nvc.Add(String.Format("SUBID[{0}]", procid), dr["SUBID"].ToString());
                             nvc.Add(String.Format("LOCALID2[{0}]", procid), localid2.ToString());
                             nvc.Add(String.Format("ORDLINE2[{0}]", procid), intline.ToString());
-                            nvc.Add(String.Format("SUBID2[{0}]", procid), (iret + 1).ToString());
+                            nvc.Add(String.Format("SUBID2[{0}]", procid), (subrow + 1).ToString());
                             nvc.Add(String.Format("FXX[{0}]", procid), "4");
                             procid++;
                         }
@@ -477,28 +477,28 @@ ORDER BY ORDLINE", Master.localid);
                 return;
             }
 
-            FormKeypad ski = new FormKeypad();
-            ski.level = 3;
-            ski.label1.Text = String.Format("({0}) {1}", quantity, listView1.Items[i].SubItems[0].Text);
-            ski.input = "";
-            ski.ShowDialog();
-            if (ski.ok && ski.dvalue > 0 && ski.dvalue < quantity)
+            FormKeypad fkeypad = new FormKeypad();
+            fkeypad.level = 3;
+            fkeypad.label1.Text = String.Format("({0}) {1}", quantity, listView1.Items[i].SubItems[0].Text);
+            fkeypad.input = "";
+            fkeypad.ShowDialog();
+            if (fkeypad.ok && fkeypad.dvalue > 0 && fkeypad.dvalue < quantity)
             {
                 double price = Convert.ToDouble(listView1.Items[i].SubItems[2].Text) / quantity;
-                double q1 = ski.dvalue, m1 = q1 * price;
+                double q1 = fkeypad.dvalue, m1 = q1 * price;
                 listView1.Items[i].SubItems[1].Text = q1.ToString();
                 listView1.Items[i].SubItems[2].Text = m1.ToString("F2");
                 string[] lvs = new string[4];
                 lvs[0] = listView1.Items[i].SubItems[0].Text;
-                lvs[1] = (quantity - ski.dvalue).ToString();
-                m1 = (quantity - ski.dvalue) * price;
+                lvs[1] = (quantity - fkeypad.dvalue).ToString();
+                m1 = (quantity - fkeypad.dvalue) * price;
                 lvs[2] = m1.ToString("F2");
                 lvs[3] = (-ordline).ToString();
                 ListViewItem lvi = new ListViewItem(lvs);
                 lvi.ImageIndex = listView1.Items[i].ImageIndex;
                 listView1.Items.Add(lvi);
             }
-            ski.Dispose();
+            fkeypad.Dispose();
             GC.Collect();
         }
 
