@@ -214,7 +214,7 @@ namespace com.bratanix
 			this.Button21.Size = new System.Drawing.Size(64, 48);
 			this.Button21.TabIndex = 0;
 			this.Button21.Text = "Button21";
-			this.Button21.Click += new System.EventHandler(this.Button21_Click);
+			this.Button21.Click += new System.EventHandler(this.ButtonData_Click);
 			// 
 			// Button22
 			// 
@@ -229,7 +229,7 @@ namespace com.bratanix
 			this.Button22.Size = new System.Drawing.Size(64, 48);
 			this.Button22.TabIndex = 1;
 			this.Button22.Text = "Button22";
-			this.Button22.Click += new System.EventHandler(this.Button21_Click);
+			this.Button22.Click += new System.EventHandler(this.ButtonData_Click);
 			// 
 			// Button23
 			// 
@@ -244,7 +244,7 @@ namespace com.bratanix
 			this.Button23.Size = new System.Drawing.Size(64, 48);
 			this.Button23.TabIndex = 2;
 			this.Button23.Text = "Button23";
-			this.Button23.Click += new System.EventHandler(this.Button21_Click);
+			this.Button23.Click += new System.EventHandler(this.ButtonData_Click);
 			// 
 			// Button2Up
 			// 
@@ -289,7 +289,7 @@ namespace com.bratanix
 			this.Button24.Size = new System.Drawing.Size(64, 48);
 			this.Button24.TabIndex = 3;
 			this.Button24.Text = "Button24";
-			this.Button24.Click += new System.EventHandler(this.Button21_Click);
+			this.Button24.Click += new System.EventHandler(this.ButtonData_Click);
 			// 
 			// Button25
 			// 
@@ -304,7 +304,7 @@ namespace com.bratanix
 			this.Button25.Size = new System.Drawing.Size(64, 48);
 			this.Button25.TabIndex = 5;
 			this.Button25.Text = "Button25";
-			this.Button25.Click += new System.EventHandler(this.Button21_Click);
+			this.Button25.Click += new System.EventHandler(this.ButtonData_Click);
 			// 
 			// Button26
 			// 
@@ -319,7 +319,7 @@ namespace com.bratanix
 			this.Button26.Size = new System.Drawing.Size(64, 48);
 			this.Button26.TabIndex = 6;
 			this.Button26.Text = "Button26";
-			this.Button26.Click += new System.EventHandler(this.Button21_Click);
+			this.Button26.Click += new System.EventHandler(this.ButtonData_Click);
 			// 
 			// Button27
 			// 
@@ -334,7 +334,7 @@ namespace com.bratanix
 			this.Button27.Size = new System.Drawing.Size(64, 48);
 			this.Button27.TabIndex = 9;
 			this.Button27.Text = "Button27";
-			this.Button27.Click += new System.EventHandler(this.Button21_Click);
+			this.Button27.Click += new System.EventHandler(this.ButtonData_Click);
 			// 
 			// Button28
 			// 
@@ -349,7 +349,7 @@ namespace com.bratanix
 			this.Button28.Size = new System.Drawing.Size(64, 48);
 			this.Button28.TabIndex = 7;
 			this.Button28.Text = "Button28";
-			this.Button28.Click += new System.EventHandler(this.Button21_Click);
+			this.Button28.Click += new System.EventHandler(this.ButtonData_Click);
 			// 
 			// ButtonStar
 			// 
@@ -1000,7 +1000,7 @@ namespace com.bratanix
 			adjust_text_pos(bx[j]);
 			bx[j].Visible = true;
 			bx[j].ImageIndex = -1;
-			// Tag carries the idxs index back to Button21_Click.
+			// Tag carries the idxs index back to ButtonData_Click.
 			bx[j].Tag = i;
 		}
 
@@ -1802,7 +1802,7 @@ VALUES(@LOCALID, @ORDLINE, @SUBID, @ICODE, @ISUBCODE, @QUANTITY, @PRICE)";
 		/// Shared click handler for the eight data buttons. Tag holds the index into idxs, or -1 or
 		/// -2 for the arrows.
 		/// </summary>
-		private void Button21_Click(object sender, System.EventArgs e)
+		private void ButtonData_Click(object sender, System.EventArgs e)
 		{
 			if (((Button2)sender).Tag == null) return;
 			int i = (int)((Button2)sender).Tag;

@@ -89,7 +89,7 @@ VALUES (@p0, @p1, @p2, @p3, '', @p4, @p5, @p6)", localid, l[0], l[1], l[2], l[3]
             foreach (Control c in sales.Controls.Find("Button21", true)[0].Parent.Controls)
                 if (c is Button b && b.Visible && b.Tag is int && Regex.Replace(b.Text, @"\s+", " ") == text)
                 {
-                    Ui.Invoke(sales, "Button21_Click", b, EventArgs.Empty);
+                    Ui.Invoke(sales, "ButtonData_Click", b, EventArgs.Empty);
                     return;
                 }
             throw new InvalidOperationException("no button " + text);

@@ -44,7 +44,7 @@ namespace OrderPlusCe.Tests
                 if (b.Visible)
                 {
                     shown.Add(b.Text);
-                    if (b.Text == text) { Ui.Invoke(f, "Button21_Click", b, EventArgs.Empty); return; }
+                    if (b.Text == text) { Ui.Invoke(f, "ButtonData_Click", b, EventArgs.Empty); return; }
                 }
             throw new Exception("no button " + text + " among " + string.Join(",", shown));
         }, answers);
