@@ -16,7 +16,7 @@ namespace com.bratanix
 		public static bool isPocket;	//device type.
 		private static int _agentId = -1;		//local authentication
 		//---- vars from parameters file
-		public static double delta = 0;		//correction to distance
+		public static double delta = 0;		//seasonal price correction, percent
 		public static int delta_roundup = 2;	//rounding decimals
 		public static string IniPath;			//program execution path
 		public static string IniFile;			//program ini file
@@ -78,9 +78,9 @@ namespace com.bratanix
         public static int ctgViewSeq = 0;	//track ctg/items view - keep orders focus
         public static int itemViewSeq = 0;	//track ctg/items view - keep orders focus
         public static Form currentForm = null;//currently displayed form - for device restore
-        //---- kitchen printer
-        public static int pro_n = 0;			//line num
-        public static int pro_i = 0;			//agent number
+        //---- background sender progress
+        public static int pro_n = 0;			//files to send
+        public static int pro_i = 0;			//files sent
         //------ control dups
         static string lastMsg = null;
 		static DateTime lastMsgTime = DateTime.Now;
