@@ -2481,11 +2481,11 @@ VALUES(@LOCALID, @ORDLINE, @SUBID, @ICODE, @ISUBCODE, @QUANTITY, @PRICE)";
                 if ((ds.Tables == null) || (ds.Tables.Count == 0) || (ds.Tables[0].Rows.Count == 0))
                     return;
 
-                FormInfo fk1 = new FormInfo();
-                fk1.rxo = ds.Tables[0].Rows[0];
-                fk1.ShowDialog();
-                retx = fk1.ret;
-                fk1.Dispose();
+                FormInfo finfo = new FormInfo();
+                finfo.rxo = ds.Tables[0].Rows[0];
+                finfo.ShowDialog();
+                retx = finfo.ret;
+                finfo.Dispose();
                 GC.Collect();
             }
             catch (Exception ee)
