@@ -95,17 +95,7 @@ VALUES (@p0, @p1, @p2, @p3, '', @p4, @p5, @p6)", localid, l[0], l[1], l[2], l[3]
             throw new InvalidOperationException("no button " + text);
         }
 
-        /// <summary>Keys each input into the keypad with OK.</summary>
-        static void Enter(FormKeypad k, params string[] inputs)
-        {
-            foreach (string s in inputs)
-            {
-                k.input = s;
-                Ui.Invoke(k, "ButtonOk_Click");
-            }
-        }
-
-        static Action<Form> Keys(params string[] inputs) => Ui.On<FormKeypad>(k => Enter(k, inputs));
+        static Action<Form> Keys(params string[] inputs) => Ui.On<FormKeypad>(k => Env.Enter(k, inputs));
 
         /// <summary>
         /// ΕΝΑΡΞΗ behind the licence check, as Form1.Button21_Click runs it: the keypad login
@@ -170,7 +160,7 @@ VALUES (@p0, @p1, @p2, @p3, '', @p4, @p5, @p6)", localid, l[0], l[1], l[2], l[3]
         {
             Env.Synced();
             FormKeypad k = null;
-            Ui.Run(() => Enter(k = new FormKeypad(), "11", "9999"));
+            Ui.Run(() => Env.Enter(k = new FormKeypad(), "11", "9999"));
             Assert.Equal(new[] { "Αποτυχία login!" }, Ui.Shown);
             Assert.Equal(0, k.level);
             Assert.False(k.ok);
@@ -183,7 +173,7 @@ VALUES (@p0, @p1, @p2, @p3, '', @p4, @p5, @p6)", localid, l[0], l[1], l[2], l[3]
             foreach (var season in new[] { Tuple.Create(-300, 300, 5), Tuple.Create(-1, 1, 20), Tuple.Create(1, 9, 30) })
                 Env.DeviceSql("INSERT INTO ishop_priseason (FROMDAY, TILLDAY, DELTA, LASTUPDATE) VALUES (@p0, @p1, @p2, @p3)",
                     now.AddDays(season.Item1), now.AddDays(season.Item2), season.Item3, now);
-            Ui.Run(() => Enter(k, "11", "1111", "8"));
+            Ui.Run(() => Env.Enter(k, "11", "1111", "8"));
             Assert.Equal(new[] { "Λάθος κωδικός τραπεζιού!" }, Ui.Shown);
             Assert.Equal(2, k.level);
             Assert.False(k.ok);
@@ -196,7 +186,7 @@ VALUES (@p0, @p1, @p2, @p3, '', @p4, @p5, @p6)", localid, l[0], l[1], l[2], l[3]
             Assert.Equal(0, Master.delta_roundup);
             Assert.Equal(20.0, Master.delta);                 // the latest season that holds today
 
-            Ui.Run(() => Enter(k, "7"));
+            Ui.Run(() => Env.Enter(k, "7"));
             Assert.True(k.ok);
             Assert.Equal("7", Master.login);
             Master.delta_roundup = 2;                         // as the seed's agent_main has it, for later tests
@@ -212,7 +202,7 @@ VALUES (@p0, @p1, @p2, @p3, '', @p4, @p5, @p6)", localid, l[0], l[1], l[2], l[3]
             var seen = new List<string>();
             Start(Keys("11", "1111", "4"),
                 Ui.On<FormTables>(f => { seen.AddRange(Orders(f)); Pick(f, 0, "ButtonOk_Click"); }),   // no new order row in hotel mode
-                Ui.On<FormKeypad>(k => Enter(k, "102", "101")),
+                Ui.On<FormKeypad>(k => Env.Enter(k, "102", "101")),
                 f => f.Close(),                                   // no account for room 102
                 f => f.Close(),                                   // the account list stays empty: back
                 Ui.On<FormAccount>(f => { seen.AddRange(Cells(List(f))); Pick(f, 0, "Button20_Click"); }),

@@ -50,7 +50,7 @@ namespace OrderPlusCe.Tests
         }, answers);
 
         static Action<Form> Keypad(string input) =>
-            Ui.On<FormKeypad>(k => { k.input = input; Ui.Invoke(k, "ButtonOk_Click"); });
+            Ui.On<FormKeypad>(k => Env.Enter(k, input));
 
         /// <summary>The order's lines as "ORDLINE/SUBID ICODE [ISUBCODE] QUANTITY PRICE sSTATEX".</summary>
         static List<string> Lines()

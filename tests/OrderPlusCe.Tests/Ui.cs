@@ -218,13 +218,19 @@ namespace OrderPlusCe.Tests
             {
                 k = new FormKeypad();
                 k.level = 0;
-                foreach (string s in new[] { seller, password, table })
-                {
-                    k.input = s;
-                    Ui.Invoke(k, "ButtonOk_Click");
-                }
+                Enter(k, seller, password, table);
             });
             return k;
+        }
+
+        /// <summary>Keys each input into the keypad with OK.</summary>
+        public static void Enter(FormKeypad k, params string[] inputs)
+        {
+            foreach (string s in inputs)
+            {
+                k.input = s;
+                Ui.Invoke(k, "ButtonOk_Click");
+            }
         }
     }
 }
